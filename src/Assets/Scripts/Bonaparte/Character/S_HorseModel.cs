@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class S_HorseModel : MonoBehaviour
+{
+    public GameObject connectToRiderBone;
+
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+public class S_LevelEnemy : S_LevelObject
+{
+    public EnemyType enemyType;
+}

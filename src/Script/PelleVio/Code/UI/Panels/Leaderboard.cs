@@ -1,0 +1,90 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using PelleVio;
+using Random = UnityEngine.Random;
+using System;
+
+public class Leaderboard : AbstractShareUIPanel<Leaderboard> {
+    #region Panel Game Objects
+    [SerializeField] private S_CombineCharacterModelOnly characterModel = null;
+    [Header("Current player info")]
+
+    [SerializeField] private Text currentPlayerName = null;
+    [SerializeField] private Text currentHighScore = null;
+    [Space(20)]
+    [SerializeField] private GameObject LeaderboardChildPref = null;
+
+    [SerializeField] private Transform ContentPanel = null;
+
+    [SerializeField] private Transform prizePanelSpawnPos = null;
+    private GameObject prizeList = null;
+    #endregion
+
+    #region Override
+    protected override void OnShowPanel() {
+        characterModel.PlayAnimation(CharacterModelAnimationType.GALLOPING);
+        if (prizeList == null) {
+            prizeList = Instantiate(Resources.Load(Singleton<PelleVio.PelleVio>.Instance.GetSelectedContestTelcoData().PrizePanelPath) as GameObject, prizePanelSpawnPos);
+        }
+
+        if (AccountManager.Instance.GetAccount() != null) {
+            currentPlayerName.text = AccountManager.Instance.GetAccount().name;
+            currentHighScore.text = AccountManager.Instance.GetHighScore().ToString();
+        }
+    }
+
+    protected override void Initialize() {
+        LoadingPanel.Loading = true;
+
+        if (AccountManager.Instance.GetAccount() != null) {
+            currentPlayerName.text = AccountManager.Instance.GetAccount().name;
+            currentHighScore.text = AccountManager.Instance.GetHighScore().ToString();
+        }
+
+        MelrevexAPI.CreateAPI().GetLeaderboard((result) => {
+            for (int i = 0; i < result.data.leaderboard.Count; i++) {
+                var GO = Instantiate(LeaderboardChildPref, ContentPanel).GetComponent<LeaderboardChild>();
+
+                var userDetail = result.data.leaderboard[i];
+
+                if (i < 10) {
+                    GO.Rank.SetActive(false);
+                    GO.Finalist.SetActive(true);
+                }
+                else {
+                    GO.Rank.SetActive(true);
+                    GO.Finalist.SetActive(false);
+                }
+
+                GO.Name.text = userDetail.name;
+                GO.RankText.text = (i + 1).ToString();
+                GO.transform.localScale = Vector3.one;
+            }
+            LoadingPanel.Loading = false;
+        }, (error) => {
+            LoadingPanel.Loading = false;
+            Messager.ShowMessage("Leaderboard", "Unable to get Leadboard, retry?", () => {
+                Initialize();
+            }, () => {
+                Messager.CloseMessage();
+                ClosePanel();
+            });
+        });
+    }
+
+    protected override void CleanUpPanel() {
+        foreach (Transform t in ContentPanel) {
+            Destroy(t.gameObject);
+        }
+    }
+    #endregion 
+
+    #region Button
+    public void OpenPrizeListPanel() {
+        if(prizeList != null) {
+            prizeList.gameObject.SetActive(true);
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,12 @@
+public class S_E_SandDwellerWarrior : S_Enemy
+{
+    protected override void OnActivateEnemy()
+    {
+        PlayIdleAnim();
+    }
+    protected override void OnAttack() { }
+    protected override void OnDeActivateEnemy() { }
+
+    protected override void OnEnemyUnitDestroyed() { }
+    protected override void UponActivationUpdateCall() { }
+}
