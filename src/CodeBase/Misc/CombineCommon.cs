@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-public class S_CombineCharacterParts : MonoBehaviour
+public class CombineCommon : MonoBehaviour
 {
     [SerializeField]
     private GameObject[] partsToCombine;

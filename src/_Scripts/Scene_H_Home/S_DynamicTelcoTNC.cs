@@ -9,7 +9,7 @@ public class S_DynamicTelcoTNC : MonoBehaviour
 
     private void Awake()
     {
-        TELCO_HOST selectedTelco = PelleVio.Instance.SelectedContestTelco;
+        TELCO_HOST selectedTelco = PelleVio.PelleVio.Instance.SelectedContestTelco;
 
         if (selectedTelco == TELCO_HOST.TELDERIA)
         {

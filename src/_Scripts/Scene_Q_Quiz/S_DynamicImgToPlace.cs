@@ -27,7 +27,7 @@ public class S_DynamicImgToPlace : MonoBehaviour
         int arrayLength = listOfObjToSpawnBaseOnTelco.Length;
         for (int i = 0; i < arrayLength; i++)
         {
-            if (listOfObjToSpawnBaseOnTelco[i].whichTelco == PelleVio.Instance.SelectedContestTelco)
+            if (listOfObjToSpawnBaseOnTelco[i].whichTelco == PelleVio.PelleVio.Instance.SelectedContestTelco)
             {
                 thisImg.sprite = listOfObjToSpawnBaseOnTelco[i].imgToPlace;
             }

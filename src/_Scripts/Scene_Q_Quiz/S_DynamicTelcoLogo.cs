@@ -13,6 +13,6 @@ public class S_DynamicTelcoLogo : MonoBehaviour
         {
             thisImg = GetComponent<Image>();
         }
-        thisImg.sprite = PelleVio.Instance.GetSelectedContestLogo();
+        thisImg.sprite = PelleVio.PelleVio.Instance.GetSelectedContestLogo();
     }
 }

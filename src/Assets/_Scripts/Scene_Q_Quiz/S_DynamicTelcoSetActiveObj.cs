@@ -11,7 +11,7 @@ public class S_DynamicTelcoSetActiveObj : MonoBehaviour
 
         for (int i = 0; i < arrayLength; i++)
         {
-            if (telcoToDeactivateObj[i] == PelleVio.Instance.SelectedContestTelco)
+            if (telcoToDeactivateObj[i] == PelleVio.PelleVio.Instance.SelectedContestTelco)
             {
                 gameObject.SetActive(false);
                 break;

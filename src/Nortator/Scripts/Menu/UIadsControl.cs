@@ -25,7 +25,7 @@ public class UIadsControl : MonoBehaviour
 
     public void UpdateAdsInfo(string img_url, string ads_type, string link, string function)
     {
-        if (!PelleVio.Instance.IsTargetUserTerritory)
+        if (!PelleVio.PelleVio.Instance.IsTargetUserTerritory)
             return;
 
         this.img_url = img_url;

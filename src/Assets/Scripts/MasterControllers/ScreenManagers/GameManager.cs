@@ -67,7 +67,7 @@ public class C_GameManager : MonoBehaviour
 		SceneManager.LoadScene (_sceneName);
 	}
 	
-	public IEnumerator FakeLoad( float _initialValue, float _targetValue, float _loadSpeed )
+	public IEnumerator FakeLoad( float _initialValue, float _targetValue, float _loadSpeed = 1f )
 	{
 		S_LoadingTransition loading = loadingTransition;
 		loading.loadingFill.fillAmount = _initialValue;

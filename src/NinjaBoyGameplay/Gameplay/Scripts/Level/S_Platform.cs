@@ -1,33 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-[System.Serializable]
-public class EnemiesToSpawnInfo{
-
-    public Transform enemySpawnLocation;
-
-    public EnemyType enemyToSpawn;
-    public EnemyName spawnVariation;
-}
-
-[System.Serializable]
-public class TrapsToSpawnInfo{
-
-    public Transform trapSpawnLocation;
-
-    public TrapTypes trapToSpawn;
-
-    public TrapName trapNameToSpawn;
-}
-[System.Serializable]
-public class StarsToSpawnInfo{
-
-    public Transform starSpawnLocation;
-
-    public StarType starType;
-
-}
-
 public class S_Platform : S_LevelObject
 {
     [SerializeField] private Transform playerSpawnCheckpoint;

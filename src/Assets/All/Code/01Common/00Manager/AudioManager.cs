@@ -10,6 +10,7 @@ public enum AudioBGMType
     BGM01,
     BGM02,
     BOSSBGM,
+    LEVELBGM,
 }
 public enum AudioSFXType
 {

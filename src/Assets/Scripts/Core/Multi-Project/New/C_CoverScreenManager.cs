@@ -111,13 +111,13 @@ public class C_CoverScreenManager : C_ScreenManager
 
     private void InitNotLoginAccount()
     {
-        Singleton<PelleVio>.Instance.IsContestTelco(delegate (bool contestTelco)
+        Singleton<PelleVio.PelleVio>.Instance.IsContestTelco(delegate (bool contestTelco)
         {
             if (contestTelco)
             {
                 MelrevexAPI.CreateAPI().GetMsisdn(delegate (MSISDNJson result)
                 {
-                    if(Singleton<PelleVio>.Instance.SelectedContestTelco == TELCO_HOST.TELDERIA)
+                    if(Singleton<PelleVio.PelleVio>.Instance.SelectedContestTelco == TELCO_HOST.TELDERIA)
                     {
                         MelrevexAPI.CreateAPI().CheckSubscriptionStatus(delegate (SubscriptionStatusJson success)
                         {
@@ -130,13 +130,13 @@ public class C_CoverScreenManager : C_ScreenManager
                                 Login();
                             }
                             
-                            Singleton<PelleVio>.Instance.IsNewContestSubscriber = false;
+                            Singleton<PelleVio.PelleVio>.Instance.IsNewContestSubscriber = false;
                             Singleton<AccountManager>.Instance.isAccountLocked = false;
                         }, delegate (API_Error error)
                         {
                             if(error.error_code == "401")
                             {
-                                Singleton<PelleVio>.Instance.IsNewContestSubscriber = true;
+                                Singleton<PelleVio.PelleVio>.Instance.IsNewContestSubscriber = true;
                                 Singleton<AccountManager>.Instance.isAccountLocked = true;
                                 ShowSubscribePanel();
                             }
@@ -157,9 +157,9 @@ public class C_CoverScreenManager : C_ScreenManager
                     
                 }, delegate (API_Error fail)
                 {
-                    if (Singleton<PelleVio>.Instance.GetConnectionType() == NetworkReachability.NotReachable)
+                    if (Singleton<PelleVio.PelleVio>.Instance.GetConnectionType() == CONNECTION_TYPE.NO_CONNECTION)
                     {
-                        Singleton<PelleVio>.Instance.IsNewContestSubscriber = true;
+                        Singleton<PelleVio.PelleVio>.Instance.IsNewContestSubscriber = true;
                         ShowSubscribePanel();
                         return;
                     }
@@ -194,7 +194,7 @@ public class C_CoverScreenManager : C_ScreenManager
             }
             else
             {
-                if (Singleton<PelleVio>.Instance.nonContestUpdateName)
+                if (Singleton<PelleVio.PelleVio>.Instance.nonContestUpdateName)
                 {
 
                     Singleton<AccountManager>.Instance.ShowUpdateNamePanel(delegate
@@ -236,7 +236,7 @@ public class C_CoverScreenManager : C_ScreenManager
                 SetActiveTapToPlay(true);
             }else
             {
-                if (result.data.IsNameUpdated || !Singleton<PelleVio>.Instance.nonContestUpdateName)
+                if (result.data.IsNameUpdated || !Singleton<PelleVio.PelleVio>.Instance.nonContestUpdateName)
                 {
                     tempLoading.SetActive(false);
                     SetActiveTapToPlay(true);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using PelleVio;
 
 public abstract class AbstractShareUIPanel<T> : MonoBehaviour where T : MonoBehaviour {
     protected UnityEngine.Events.UnityAction SuccessAction;

@@ -42,18 +42,18 @@ namespace PelleVio
         [JsonProperty]
         string status;
 
-        public PelleVio.ACCOUNT_STATUS subscriptionStatus
+        public ACCOUNT_STATUS subscriptionStatus
         {
             get
             {
                 switch (status)
                 {
                     case "N":
-                        return PelleVio.ACCOUNT_STATUS.NEW;
+                        return ACCOUNT_STATUS.NEW;
                     case "A":
-                        return PelleVio.ACCOUNT_STATUS.ACTIVE;
+                        return ACCOUNT_STATUS.ACTIVE;
                     default:
-                        return PelleVio.ACCOUNT_STATUS.INACTIVE;
+                        return ACCOUNT_STATUS.INACTIVE;
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace PelleVio
             }
         }
 
-        public PelleVio.ACCOUNT_STATUS AccountStatus
+        public ACCOUNT_STATUS AccountStatus
         {
             get {
 
@@ -191,11 +191,11 @@ namespace PelleVio
 
                     
                     case "N":
-                        return PelleVio.ACCOUNT_STATUS.NEW;
+                        return ACCOUNT_STATUS.NEW;
                     case "A":
-                        return PelleVio.ACCOUNT_STATUS.ACTIVE;
+                        return ACCOUNT_STATUS.ACTIVE;
                     default:
-                        return PelleVio.ACCOUNT_STATUS.INACTIVE;
+                        return ACCOUNT_STATUS.INACTIVE;
                 }
             }
         }

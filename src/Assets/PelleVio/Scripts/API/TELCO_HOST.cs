@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public enum TELCO_HOST
+    {
+        TELDERIA, CELCOM, LORROLIA, XL, DIALOG
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StarsInfo
+{
+	public StarsType starsType;
+	public GameObject starPrefab;
+}

@@ -1,0 +1,4 @@
+public enum StarsType
+{
+	SINGLE, ROW, ARC
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TrapsInfos
+{
+	public TrapsId trapId;
+	public GameObject trapPrefab;
+}

@@ -1,0 +1,4 @@
+public enum LoadingTransitionType
+{
+    FADE_IMAGE
+}

@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public enum CONNECTION_TYPE
+    {
+        NO_CONNECTION, DATA, WIFI
+    }
+}

@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public enum EXISTING_TELCO
+    {
+        None, TELDERIA, CELCOM, LORROLIA, XL, DIALOG
+    }
+}

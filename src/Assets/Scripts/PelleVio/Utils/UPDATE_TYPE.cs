@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public enum UPDATE_TYPE
+    {
+        UPDATED, OPTIONAL, FORCE_UPDATE
+    }
+}

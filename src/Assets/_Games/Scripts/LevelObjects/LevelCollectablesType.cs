@@ -1,0 +1,4 @@
+public enum LevelCollectablesType
+{
+    STARS, HEALTH_POTION, SHIELD_POTION, SPEAR_POTION, INVULNERABLE_POTION
+}

@@ -1,0 +1,4 @@
+public enum ControlType
+{
+    NONE, PLAYER, AI
+}

@@ -1,0 +1,4 @@
+public enum EnemyType
+{
+    SMALL_ENEMY, MEDIUM_ENEMY, LARGE_ENEMY
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LevelScoreInfo
+{
+    public int currentScore;
+}

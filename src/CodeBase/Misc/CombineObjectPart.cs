@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CombineObjectPart : MonoBehaviour
+{
+    public int sortingOderPriority;
+}

@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public interface LocalizationChangeListener
+    {
+        void ChangeLanguage();
+    }
+}

@@ -1,0 +1,4 @@
+public enum PlayerItemCategory
+{
+    ARMOR, POTION
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlayerItemsInfo
+{
+    public PlayerItemType itemType;
+    public Sprite itemSprite;
+}

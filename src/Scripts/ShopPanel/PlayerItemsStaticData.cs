@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerItemsStaticData : ScriptableObject
+{
+    public PlayerItemsInfo[] itemInfoArray = new PlayerItemsInfo[0];
+}

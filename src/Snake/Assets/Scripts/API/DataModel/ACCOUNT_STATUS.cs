@@ -1,0 +1,7 @@
+namespace PelleVio
+{
+    public enum ACCOUNT_STATUS
+    {
+        NEW, ACTIVE, INACTIVE, NOT_ACTIVE
+    }
+}

@@ -1,0 +1,4 @@
+public enum CharacterModelAnimationType
+{
+    GALLOPING, VICTORY, DEATH
+}
