@@ -46,7 +46,7 @@ namespace GameServer
         static readonly Product[] Items =
         {
             new Product { Id = 1, Category = "ARMOR", Type = "HORSE", Name = "Horse Armour", Description = "Barding for a faster horse.", Cost = 30, Limit = 3 },
-            new Product { Id = 2, Category = "ARMOR", Type = "RIDER", Name = "Rider Armour", Description = "Plate for a sturdier rider.", Cost = 30, Limit = 3 },
+            new Product { Id = 2, Category = "ARMOR", Type = "ARMOR", Name = "Rider Armour", Description = "Plate for a sturdier rider.", Cost = 30, Limit = 3 },
             new Product { Id = 3, Category = "ARMOR", Type = "WEAPON", Name = "Knight Lance", Description = "A lance that hits harder.", Cost = 40, Limit = 3 },
             new Product { Id = 11, Category = "POTION", Type = "HEALTH_POTION", Name = "Health Potion", Description = "Health pick-ups also give speed.", Cost = 20, Limit = 1 },
             new Product { Id = 12, Category = "POTION", Type = "SHIELD_POTION", Name = "Shield Potion", Description = "The shield withstands 2 hits.", Cost = 25, Limit = 1 },
