@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine: EngineHost, the host's and tests' only way to drive the engine (frames, scenes, input, settings).
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -49,6 +50,19 @@ namespace UnityEngine
 
         public static void HoldKey(KeyCode k) => Input.nextKeys.Add(k);
         public static void Touch(float vx, float vy) => Input.nextTouch = new Vector2(vx * Screen.width, vy * Screen.height);
+
+        // Wires a listener as the editor does (kept by RemoveAllListeners; a method of an Object follows it into clones).
+        public static void AddPersistentListener(Events.UnityEventBase e, Delegate call)
+        {
+            e.persistent.Add(call.Target is Object o ? new Events.PersistentCall { target = o, method = call.Method } : new Events.PersistentCall { call = call });
+        }
+
+        // A listener with a fixed argument, as the editor's static parameter.
+        public static void AddPersistentListener(Events.UnityEventBase e, Object target, string method, params object[] args)
+        {
+            var m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Array.ConvertAll(args, a => a.GetType()), null);
+            e.persistent.Add(new Events.PersistentCall { target = target, method = m ?? throw new MissingMethodException(target.GetType().Name, method), args = args });
+        }
 
         public static bool Press(GameObject go)
         {
