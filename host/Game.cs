@@ -15,7 +15,7 @@ using UnityEngine.UI;
 // The start: options, the server stand-in, the scenes, and the typed commands a person gives the game.
 public static class Game
 {
-	public const string Commands = "wait S | click NAME | key K | tap X Y | type NAME TEXT | show | inspect NAME | quit";
+	public const string Commands = "wait S | click NAME | key K | tap X Y | swipe NAME X1 Y1 X2 Y2 | type NAME TEXT | show | inspect NAME | quit";
 	public static GameServer.Server Server;
 	public static string BaseUrl;
 	public static bool MultiCountry, Launcher, Quitting;
@@ -133,6 +133,11 @@ public static class Game
 					if (parts.Length < 3 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
 						|| !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) Print("tap needs a viewport point, e.g. tap 0.5 0.5");
 					else { EngineHost.Touch(x, y); EngineHost.Step(); }
+					break;
+				case "swipe":
+					var v = parts.Skip(2).Select(p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
+					if (v.Length != 4 || v.Any(float.IsNaN)) Print("swipe needs an object and two viewport points, e.g. swipe TutorialPages 0.8 0.5 0.2 0.5");
+					else if (Find(arg) is GameObject sw) EngineHost.Swipe(sw, v[0], v[1], v[2], v[3]);
 					break;
 				case "type": TypeText(arg, parts.Length > 2 ? Rest(line, 2) : ""); break;
 				case "show": Show(); break;

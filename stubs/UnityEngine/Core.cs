@@ -92,8 +92,9 @@ namespace UnityEngine
     {
         internal static HashSet<KeyCode> nextKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
         internal static Vector2? nextTouch, touch;
+        internal static TouchPhase nextPhase, phase;
         static bool released;
-        static Vector3 mouse;
+        static Vector3 mouse, mouseDelta;
 
         internal static void BeginFrame()
         {
@@ -101,8 +102,12 @@ namespace UnityEngine
             nextKeys = new HashSet<KeyCode>();
             released = touch.HasValue && !nextTouch.HasValue;
             touch = nextTouch;
+            phase = nextPhase;
             nextTouch = null;
+            nextPhase = TouchPhase.Began;
+            var last = mouse;
             if (touch.HasValue) mouse = touch.Value;
+            mouseDelta = touch.HasValue && phase != TouchPhase.Began ? mouse - last : Vector3.zero;
         }
 
         internal static void Reset()
@@ -110,21 +115,23 @@ namespace UnityEngine
             nextKeys.Clear();
             keys.Clear();
             nextTouch = touch = null;
+            nextPhase = phase = TouchPhase.Began;
             released = false;
-            mouse = Vector3.zero;
+            mouse = mouseDelta = Vector3.zero;
         }
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static Vector3 mousePosition => mouse;
-        public static bool GetMouseButtonDown(int button) => button == 0 && touch.HasValue;
+        public static bool GetMouseButtonDown(int button) => button == 0 && touch.HasValue && phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => button == 0 && released;
         public static int touchCount => touch.HasValue ? 1 : 0;
         public static Touch GetTouch(int index)
         {
             if (!touch.HasValue || index != 0) throw new ArgumentException("Index out of bounds.");
-            return new Touch { position = touch.Value, phase = TouchPhase.Began };
+            return new Touch { position = touch.Value, phase = phase };
         }
-        public static float GetAxis(string axisName) => 0f;
+        // The mouse axes move with a held touch, in Unity's units (a tenth of a pixel's move).
+        public static float GetAxis(string axisName) => axisName == "Mouse Y" ? mouseDelta.y * 0.1f : axisName == "Mouse X" ? mouseDelta.x * 0.1f : 0f;
     }
 }

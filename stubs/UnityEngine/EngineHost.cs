@@ -51,6 +51,25 @@ namespace UnityEngine
         public static void HoldKey(KeyCode k) => Input.nextKeys.Add(k);
         public static void Touch(float vx, float vy) => Input.nextTouch = new Vector2(vx * Screen.width, vy * Screen.height);
 
+        // A finger put down on `go` at viewport (x1, y1), moved to (x2, y2) over `frames` frames and lifted:
+        // the pointer handlers up from `go` get down and up, and Input sees the held, moving touch and mouse.
+        public static void Swipe(GameObject go, float x1, float y1, float x2, float y2, int frames = 12)
+        {
+            Vector2 from = new Vector2(x1 * Screen.width, y1 * Screen.height), to = new Vector2(x2 * Screen.width, y2 * Screen.height);
+            var t = go.transform;
+            while (t.parent != null && !t.GetComponents<MonoBehaviour>().OfType<EventSystems.IPointerDownHandler>().Any()) t = t.parent;
+            var handlers = t.GetComponents<MonoBehaviour>();
+            foreach (var h in handlers.OfType<EventSystems.IPointerDownHandler>()) h.OnPointerDown(new EventSystems.PointerEventData { position = from });
+            for (int i = 0; i <= frames; i++)
+            {
+                Input.nextTouch = Vector2.Lerp(from, to, (float)i / frames);
+                Input.nextPhase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+                Step();
+            }
+            foreach (var h in handlers.OfType<EventSystems.IPointerUpHandler>()) h.OnPointerUp(new EventSystems.PointerEventData { position = to });
+            Step();
+        }
+
         // Wires a listener as the editor does (kept by RemoveAllListeners; a method of an Object follows it into clones).
         public static void AddPersistentListener(Events.UnityEventBase e, Delegate call)
         {
