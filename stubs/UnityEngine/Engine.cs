@@ -76,6 +76,7 @@ namespace UnityEngine
             foreach (var c in g.comps.ToArray())
             {
                 if (c.destroyed) continue;
+                if (c is Collider2D col && !col.Live) Physics2D.Forget(col);
                 if (!c.awoken && g.activeInHierarchy)
                 {
                     c.awoken = true;

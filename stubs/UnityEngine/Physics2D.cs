@@ -166,6 +166,12 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.destroyed) Engine.Send(mb, method, arg, true);
         }
 
+        // A collider switched off loses its contacts, so switched on again it enters anew (as in Unity).
+        internal static void Forget(Collider2D c)
+        {
+            foreach (var k in contacts.Keys.Where(k => k.Item1 == (object)c || k.Item2 == (object)c).ToList()) contacts.Remove(k);
+        }
+
         internal static void Reset() => contacts.Clear();
     }
 }
