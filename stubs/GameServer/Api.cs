@@ -68,12 +68,12 @@ namespace GameServer
                     a.NameUpdated = true;
                     return Ok(AccountJson(a));
                 case "/get_login_reward":
-                    if (DateTime.UtcNow < a.NextFreeGem)
+                    if (Clock() < a.NextFreeGem)
                     {
                         return Error("360", new { gem_balance = a.Gems });
                     }
                     a.Gems += LoginFreeGem;
-                    a.NextFreeGem = DateTime.UtcNow.AddSeconds(FreeGemSeconds);
+                    a.NextFreeGem = Clock().AddSeconds(FreeGemSeconds);
                     return Ok(new { gem_balance = a.Gems });
                 case "/open_lucky_draw":
                     return LuckyDraw(a, F("chest_id"));

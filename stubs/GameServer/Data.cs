@@ -117,7 +117,7 @@ namespace GameServer
                 Msisdn = msisdn,
                 Gems = gems,
                 HighScore = highScore,
-                NextFreeGem = DateTime.UtcNow,
+                NextFreeGem = Clock(),
             };
             foreach (var item in Items)
             {
@@ -168,7 +168,7 @@ namespace GameServer
 
         object AccountJson(Account a)
         {
-            double wait = Math.Max(0, Math.Ceiling((a.NextFreeGem - DateTime.UtcNow).TotalSeconds));
+            double wait = Math.Max(0, Math.Ceiling((a.NextFreeGem - Clock()).TotalSeconds));
             return new
             {
                 user_id = a.Id,

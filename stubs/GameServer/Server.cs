@@ -33,6 +33,9 @@ namespace GameServer
         /// <summary>Seconds between two free-gem claims.</summary>
         public int FreeGemSeconds { get; set; } = 60;
 
+        /// <summary>The server's clock; the host sets it to follow the game's frames, so that a player's waits count.</summary>
+        public Func<DateTime> Clock { get; set; } = () => DateTime.UtcNow;
+
         public void Start()
         {
             if (port == 0)

@@ -59,6 +59,11 @@ namespace PelleVio
 
         public void SetAccount(AccountDetails _account, string _token = null)
         {
+            if (_account != account && _account != null)
+            {
+                // The server sends the seconds left until the next free gems; the menu counts them on this session's clock.
+                _account.login_gem_timer += Time.realtimeSinceStartup;
+            }
             account = _account;
             if (!string.IsNullOrEmpty(_token))
             {
