@@ -155,7 +155,7 @@ public static class BootScene
 
 		var gm = Build.Add<C_GameManager>(Build.Root("GameManager"));
 		gm.loadingTransitionObj = LoadingTransition;
-		Build.Set(gm, "gameStartsAtLevel", 1);
+		Build.Set(gm, "gameStartsAtLevel", Game.StartLevel);
 
 		Localization();
 		Audio();

@@ -19,6 +19,7 @@ public static class Game
 	public static GameServer.Server Server;
 	public static string BaseUrl;
 	public static bool MultiCountry, Launcher, Quitting;
+	public static int StartLevel;
 	static readonly Capture output = new Capture();
 
 	public static string Start(string[] args)
@@ -29,6 +30,7 @@ public static class Game
 		string msisdn = null, network = "data";
 		string data = Path.Combine(Directory.GetCurrentDirectory(), "data");
 		MultiCountry = Launcher = false;
+		StartLevel = 1;
 		EngineHost.CarrierName = "Telderia";
 		for (int i = 0; i < args.Length; i++)
 		{
@@ -43,7 +45,8 @@ public static class Game
 				case "--launcher": Launcher = true; break;
 				case "--msisdn": msisdn = Next(); break;
 				case "--port": port = int.Parse(Next()); break;
-				default: throw new ArgumentException("Unknown option " + args[i] + ". Options: --seed N, --carrier NAME, --network data|wifi|none, --data DIR, --multi-country, --launcher, --msisdn N, --port N");
+				case "--level": StartLevel = int.Parse(Next()); break;
+				default: throw new ArgumentException("Unknown option " + args[i] + ". Options: --seed N, --carrier NAME, --network data|wifi|none, --data DIR, --multi-country, --launcher, --msisdn N, --port N, --level N");
 			}
 		}
 		EngineHost.Reachability = network switch
@@ -55,6 +58,8 @@ public static class Game
 		};
 		Server = new GameServer.Server(port);
 		if (msisdn != null) Server.Msisdn = msisdn;
+		var started = DateTime.UtcNow;
+		Server.Clock = () => started.AddSeconds(Time.realtimeSinceStartup);
 		try
 		{
 			Server.Start();

@@ -140,7 +140,7 @@ public static class LevelPrefabs
 		}
 	}
 
-	// id, class, layer, collider (w, h, offset y, solid), spawn height above the marker, animator states, fields
+	// id, class, collider (w, h, offset y, solid), height above the slot, animator states, fields
 	static readonly (TrapsId id, Type t, float w, float h, float oy, bool solid, float up, string anim, object[] kv)[] TrapSpecs =
 	{
 		(TrapsId.PIT_FALL_TRAP, typeof(S_O_PitFallTrap), 4f, 0.2f, -0.05f, true, 0f, null, new object[] { "magnitude", 0.1f, "speed", 6f, "dropTime", 0.3f }),
@@ -295,6 +295,7 @@ public static class LevelPrefabs
 			var l = Child(go, "Ledge", 0f, 0f);
 			var lg = Ground(l, 8f, 12f, GroundTop + 2.5f);
 			Wire(lg.AddComponent<S_JumpFromUnderPlatformCheck>(), "groundCollider", lg.GetComponent<BoxCollider2D>());
+			Wire(lg.AddComponent<S_RandomizePlatformHeight>(), "minHeightIncrement", 0.2f, "maxHeightIncrement", 0.8f, "minHeightDecrement", 0.2f, "maxHeightDecrement", 0.8f);
 			heights.Add(l);
 		}
 		var tiles = new List<GameObject>();

@@ -93,12 +93,6 @@ public static class LevelScenes
 
 	static void BuildScene(bool endless)
 	{
-		var start = Environment.GetEnvironmentVariable("LEVEL");
-		if (!endless && int.TryParse(start, out var lv) && lv >= 1 && lv <= 10)
-		{
-			Environment.SetEnvironmentVariable("LEVEL", null);
-			AccountManager.Instance.CachedGameLevel = lv;
-		}
 		roots.Clear();
 		var screen = Root("LevelScreenManager");
 		screen.tag = "ScreenManager";
@@ -133,7 +127,7 @@ public static class LevelScenes
 			"touchInputController", touch, "playerCharacterPrefab", player, "offScreenBackCollider", back, "offScreenFrontCollider", front, "playerHero", hero.transform);
 		var all = Enumerable.Range(1, 10).Select(i => (WhichLevel)i).ToArray();
 		if (endless)
-			Wire(lm, "activeUserMaxLevel", all, "inactiveUserMaxLevel", all.Take(5).ToArray(), "scoredReqToChangeLevel", 3000f, "maxNumberOfPlatformSetPerInit", 3);
+			Wire(lm, "activeUserMaxLevel", all, "inactiveUserMaxLevel", all.Take(5).ToArray(), "scoredReqToChangeLevel", 1500f, "maxNumberOfPlatformSetPerInit", 3);
 		else
 			Wire(lm, "activeUserMaxLevel", WhichLevel.LEVEL_10, "inactiveUserMaxLevel", WhichLevel.LEVEL_5, "maxNumberOfPlatformSetPerInit", 3, "preLevel8Boss", LevelPrefabs.PreBoss.GetComponent<S_PreEnemyBoss>());
 		foreach (var r in roots) r.SetActive(true);
