@@ -2,11 +2,10 @@ using UnityEngine;
 
 namespace PelleVio
 {
-    public class LoadingPanel : MonoBehaviour
+    public class LoadingPanel : Singleton<LoadingPanel>
     {
         [SerializeField] private GameObject loadingOverlay;
 
-        private static LoadingPanel instance;
         private static bool loading;
 
         public static bool Loading
@@ -15,27 +14,15 @@ namespace PelleVio
             set
             {
                 loading = value;
-                if (instance != null)
-                    instance.loadingOverlay.SetActive(value);
+                if (Instance != null)
+                    Instance.loadingOverlay.SetActive(value);
             }
         }
 
-        private void Awake()
+        public override void Awake()
         {
-            if (instance != null && instance != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
-            instance = this;
-            DontDestroyOnLoad(gameObject);
+            base.Awake();
             loadingOverlay.SetActive(loading);
-        }
-
-        private void OnDestroy()
-        {
-            if (instance == this)
-                instance = null;
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace PelleVio
 {
-    public class Messager : MonoBehaviour
+    public class Messager : Singleton<Messager>
     {
         [SerializeField] private GameObject messagePanel;
         [SerializeField] private Text titleText;
@@ -12,28 +12,15 @@ namespace PelleVio
         [SerializeField] private Button yesButton;
         [SerializeField] private Button noButton;
 
-        private static Messager instance;
         private UnityAction yesAction;
         private UnityAction noAction;
 
-        private void Awake()
+        public override void Awake()
         {
-            if (instance != null && instance != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
-            instance = this;
-            DontDestroyOnLoad(gameObject);
+            base.Awake();
             yesButton.onClick.AddListener(() => Answer(yesAction));
             noButton.onClick.AddListener(() => Answer(noAction));
             messagePanel.SetActive(false);
-        }
-
-        private void OnDestroy()
-        {
-            if (instance == this)
-                instance = null;
         }
 
         private void Answer(UnityAction action)
@@ -46,25 +33,25 @@ namespace PelleVio
         public static void ShowMessage(string title, string message, UnityAction onYes = null, UnityAction onNo = null)
         {
             Debug.Log("[Messager] " + title + ": " + message);
-            if (instance == null)
+            if (Instance == null)
                 return;
-            instance.titleText.text = title;
-            instance.messageText.text = message;
-            instance.yesAction = onYes;
-            instance.noAction = onNo;
-            instance.noButton.gameObject.SetActive(onNo != null);
-            instance.messagePanel.SetActive(true);
+            Instance.titleText.text = title;
+            Instance.messageText.text = message;
+            Instance.yesAction = onYes;
+            Instance.noAction = onNo;
+            Instance.noButton.gameObject.SetActive(onNo != null);
+            Instance.messagePanel.SetActive(true);
         }
 
         public static void CloseMessage()
         {
-            if (instance != null)
-                instance.messagePanel.SetActive(false);
+            if (Instance != null)
+                Instance.messagePanel.SetActive(false);
         }
 
         public static bool IsShown()
         {
-            return instance != null && instance.messagePanel.activeSelf;
+            return Instance != null && Instance.messagePanel.activeSelf;
         }
 
         public static void ShowTelderiaSuccessSubMessage(UnityAction onOk, UnityAction onClose = null)
