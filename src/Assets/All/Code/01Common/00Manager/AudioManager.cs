@@ -124,7 +124,7 @@ public class AudioManager : Singleton<AudioManager>
     {
         if (IsUsedLocalUI)
         {
-            if (bgmVolumeSlider.activeSelf)
+            if (bgmVolumeSlider.activeInHierarchy)
             {
                 if (bgmVolume.value > 0)
                 {
@@ -140,7 +140,7 @@ public class AudioManager : Singleton<AudioManager>
                 bgmVolumeTxt.text = ((int)volume).ToString();
             }
 
-            if (sfxVolumeSlider.activeSelf)
+            if (sfxVolumeSlider.activeInHierarchy)
             {
                 if (sfxVolume.value > 0)
                 {
