@@ -141,6 +141,7 @@ public class C_LevelUIManager : MonoBehaviour
             if (currentPanel == CurrentPanelState.NONE || currentPanel == CurrentPanelState.PAUSE)
             {
                 OpenPausePanel(!pausePanel.activeInHierarchy);
+                isPaused = pausePanel.activeInHierarchy;
 
                 if (pausePanel.activeInHierarchy)
                 {
