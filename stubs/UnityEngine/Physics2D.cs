@@ -158,9 +158,16 @@ namespace UnityEngine
             }
         }
 
+        // To the collider's object and, as in Unity, to its Rigidbody2D's object when that is another one.
         static void Send(Collider2D to, string method, object arg)
         {
-            var g = to.gameObject;
+            Send(to.gameObject, method, arg);
+            var rb = to.attachedRigidbody;
+            if ((object)rb != null && !ReferenceEquals(rb.gameObject, to.gameObject)) Send(rb.gameObject, method, arg);
+        }
+
+        static void Send(GameObject g, string method, object arg)
+        {
             if (g == null || g.destroyed) return;
             foreach (var c in g.comps.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) Engine.Send(mb, method, arg, true);
