@@ -129,7 +129,7 @@ namespace GameServer
 
         Account ByNumber(string msisdn) => accounts.Values.FirstOrDefault(a => a.Msisdn == msisdn);
 
-        string Status(Account a) => a.Msisdn != null && lines.TryGetValue(a.Msisdn, out var s) ? s : "N";
+        string Status(Account a) => a.Msisdn != null && lines.TryGetValue(a.Msisdn, out var s) ? s : "I";
 
         List<(string id, string name, int total, Account account)> Board()
         {
