@@ -72,7 +72,7 @@ public static class LevelPrefabs
 	static readonly (EnemiesId id, Type t, EnemyType size, int hp, int body, int shoot, float cd, bool atk, bool once, bool grav, string anim, Func<object[]> kv)[] EnemySpecs =
 	{
 		(EnemiesId.GOBLIN_WARRIOR, typeof(S_E_GoblinWarrior), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[0]),
-		(EnemiesId.GOBLIN_ARCHER, typeof(S_E_GoblinArcher), EnemyType.MEDIUM_ENEMY, 1, 1, 1, 2.5f, true, false, true, "Idle:1;Move:1;Attack:0.5:LaunchAttackAfterAnim@0.3,BackToIdle@0.5",
+		(EnemiesId.GOBLIN_ARCHER, typeof(S_E_GoblinArcher), EnemyType.MEDIUM_ENEMY, 1, 1, 1, 1f, true, false, true, "Idle:1;Move:1;Attack:0.5:LaunchAttackAfterAnim@0.3,BackToIdle@0.5",
 			() => new object[] { "enemySpeed", 1.5f, "arrowBulletPrefab", P("GoblinArrow") }),
 		(EnemiesId.GOBLIN_RIDER, typeof(S_E_GoblinRider), EnemyType.MEDIUM_ENEMY, 1, 1, 0, 0, false, false, true, "Move:1", () => new object[] { "enemySpeed", 3f }),
 		(EnemiesId.ICE_GOBLIN, typeof(S_E_IceGoblin), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[0]),
@@ -82,13 +82,13 @@ public static class LevelPrefabs
 			"Idle:1;SpearmanBreak:0.6:ActivateOrb@0.55;OrbIdle:1;SpearmanRevive:0.5;OrbDestroy:0.5", () => new object[0]),
 		(EnemiesId.FLYING_SKULL, typeof(S_E_FlyingSkull), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, false, "Move:1", () => new object[] { "flyingSpeed", 6f, "floatingSpeed", 2f }),
 		(EnemiesId.FIRE_SLIME, typeof(S_E_FireSlime), EnemyType.MEDIUM_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[] { "flameSlime", P("SplitFlamingSlime"), "minPressure", 6f, "maxPressure", 9f }),
-		(EnemiesId.GIANT_SPIDER, typeof(S_E_GiantSpider), EnemyType.MEDIUM_ENEMY, 2, 1, 0, 0, false, false, true, "Idle:1;Move:1", () => new object[] { "webPrefab", P("SpiderWeb") }),
+		(EnemiesId.GIANT_SPIDER, typeof(S_E_GiantSpider), EnemyType.MEDIUM_ENEMY, 2, 1, 0, 0, false, false, true, "Idle:1;Move:1", () => new object[] { "webPrefab", P("SpiderWeb"), "speed", 12f }),
 		(EnemiesId.SCORPION, typeof(S_E_Scorpion), EnemyType.LARGE_ENEMY, 3, 1, 0, 0, false, false, true, "Idle:1;Move:0.6:Burrow@0.5", () => new object[0]),
 		(EnemiesId.SAND_DWELLER_WARRIOR, typeof(S_E_SandDwellerWarrior), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[0]),
 		(EnemiesId.SAND_DWELLER_BOMBER, typeof(S_E_SandDwellerBomber), EnemyType.MEDIUM_ENEMY, 1, 1, 1, 0, false, false, true, "Idle:1;Attack:0.5:TossBomb@0.3,BackToIdle@0.5",
-			() => new object[] { "bomb", P("SandBomb"), "throwingForce", 6f, "delay", 1.5f }),
+			() => new object[] { "bomb", P("SandBomb"), "throwingForce", 650f, "delay", 0.5f }),
 		(EnemiesId.SHADOW_STALKER, typeof(S_E_ShadowStalker), EnemyType.LARGE_ENEMY, 2, 1, 1, 0, false, false, true,
-			"Run:1;ShadowAttack:0.5:ShootFirstArrow@0.3;ArrowAttack:0.5:ShootSecondArrow@0.3", () => new object[] { "firstArrow", P("StalkerBomb"), "secondArrow", P("StalkerArrow") }),
+			"Run:1;ShadowAttack:0.5:ShootFirstArrow@0;ArrowAttack:0.5:ShootSecondArrow@0.3", () => new object[] { "firstArrow", P("StalkerBomb"), "secondArrow", P("StalkerArrow"), "sprintSpeed", 2f }),
 		(EnemiesId.DRAGON, typeof(S_E_Dragon), EnemyType.LARGE_ENEMY, 3, 1, 1, 0, false, false, false, "Idle:1;Attack:0.6:FireFlamingBall@0.3,BackToIdle@0.6",
 			() => new object[] { "fireBall", P("DragonFireBall"), "viewportXPos", 0.8f, "floatingSpeed", 2f, "offsetY", 0.5f, "fireCount", 3, "comeInSpeed", 5f, "stayingTime", 6f, "hitFeedbackDuration", 0.2f }),
 		(EnemiesId.CHIMERA, typeof(S_E_Chimera), EnemyType.LARGE_ENEMY, 3, 1, 1, 0, false, false, true, "Idle:3:SnakeAttack@1,LionAttack@2,Loop@3",
@@ -124,15 +124,21 @@ public static class LevelPrefabs
 			case S_E_Yeti _:
 				G("yeti").SetActive(false);
 				((Behaviour)Build.Get(e, "thisBoxCollider2D")).enabled = false;
-				((CircleCollider2D)Build.Get(e, "thisCircleCollider2D")).radius = 0.6f;
+				var ball = (CircleCollider2D)Build.Get(e, "thisCircleCollider2D");
+				ball.radius = 0.6f;
+				ball.offset = new Vector2(0f, 0.9f);
 				Body(e.gameObject, 0);
 				break;
 			case S_E_SkeletonSpearman _:
 				G("spirit").SetActive(false);
+				Box(G("spirit"), 0.8f, 0.8f, 0f, 0.8f);
 				break;
 			case S_E_Scorpion _:
 				G("sandDigging").SetActive(false);
 				G("giantScorpion_sr").SetActive(false);
+				break;
+			case S_E_GoblinArcher a:
+				a.arrowSpawnPos.localPosition = new Vector3(-1.2f, 0.8f, 0f);
 				break;
 			case S_E_Dragon _:
 				((Transform)Build.Get(e, "fireBallSpawnPos")).localPosition = new Vector3(-1f, 0.5f, 0f);
@@ -143,13 +149,13 @@ public static class LevelPrefabs
 	// id, class, collider (w, h, offset y, solid), height above the slot, animator states, fields
 	static readonly (TrapsId id, Type t, float w, float h, float oy, bool solid, float up, string anim, object[] kv)[] TrapSpecs =
 	{
-		(TrapsId.PIT_FALL_TRAP, typeof(S_O_PitFallTrap), 4f, 0.2f, -0.05f, true, 0f, null, new object[] { "magnitude", 0.1f, "speed", 6f, "dropTime", 0.3f }),
+		(TrapsId.PIT_FALL_TRAP, typeof(S_O_PitFallTrap), 4f, 0.2f, -0.05f, true, 0f, null, new object[] { "magnitude", 0.1f, "speed", 10f, "dropTime", 0.1f }),
 		(TrapsId.LOG_TRAP, typeof(S_O_LogTrap), 1.5f, 1f, 0.5f, false, 0f, "Idle:1", new object[] { "damage", 1, "delayBeforeActivate", 1 }),
 		(TrapsId.BEAR_TRAP, typeof(S_O_BearTrap), 1f, 0.5f, 0.25f, false, 0f, "Idle:1;BearTrap:0.3", new object[] { "damage", 1 }),
 		(TrapsId.BUZZSAW, typeof(S_O_Buzzsaw), 1.2f, 1.2f, 0f, false, 2.5f, null, new object[] { "damage", 1, "moveRange", 2f, "moveSpeed", 2f }),
 		(TrapsId.CACTI, typeof(S_O_Cacti), 0.8f, 1.6f, 0.8f, false, 0f, "Idle:1;Destroy:0.5:DestroyCactus@0.5", new object[] { "cactiDamage", 1 }),
 		(TrapsId.FLOOR_SPIKES, typeof(S_O_FloorSpikes), 1.5f, 0.6f, 0.3f, false, 0f, "Idle:1;Floor Trap Pop:0.3", new object[] { "damage", 1 }),
-		(TrapsId.DUST_DEVILS, typeof(S_O_DustDevils), 1f, 2f, 1f, false, 0f, "Spin:1", new object[] { "damage", 1, "speed", 3f }),
+		(TrapsId.DUST_DEVILS, typeof(S_O_DustDevils), 1f, 2f, 1f, false, 0f, "Spin:1", new object[] { "damage", 1, "speed", 3f, "maxDistance", 0.55f }),
 		(TrapsId.ROYAL_PAIN_SPIKE, typeof(S_O_RoyalPainSpike), 1f, 1f, 0.5f, false, 3f, null, new object[] { "damage", 1, "moveLeftDistance", 30f, "moveLeftSpeed", 4f }),
 	};
 
@@ -221,7 +227,7 @@ public static class LevelPrefabs
 				return new object[] { "iceSpikeBulletPrefab", P("WitchIceSpike"), "iceSpikes", spikes, "thisCapsuleCollider2D", spikes.GetComponents<CapsuleCollider2D>(), "delayBeforeFirstAttack", 1f };
 			});
 		Boss(WhichLevel.LEVEL_6, "DoomWorm", "Doom Worm", typeof(S_EBoss_DoomWorm), 30,
-			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8;Dizzy:1;Death:1.5:RunToWinGame@1.5",
+			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
 			b =>
 			{
 				var shadow = Child(b, "shadow", 0, 0, false);

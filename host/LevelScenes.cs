@@ -116,7 +116,7 @@ public static class LevelScenes
 		var back = Edge(rig, "OffScreenBackCollider", LevelObjectType.OFFSCREENDESTROYER, -9f, 0f, 1f, 12f, lm, EnemyLayer, TrapLayer);
 		var front = Edge(rig, "OffScreenFrontCollider", LevelObjectType.FRONTOFFSCREENDESTROYER, 9f, 0f, 1f, 12f, lm);
 		Edge(rig, "EnemyActivator", LevelObjectType.ENEMY_ACTIVATOR, 7.5f, 0f, 0.5f, 12f);
-		Edge(rig, "EnemyDeactivator", LevelObjectType.ENEMY_DEACTIVATOR, -7f, 0f, 0.5f, 12f);
+		Edge(rig, "EnemyDeactivator", LevelObjectType.ENEMY_DEACTIVATOR, -8.5f, 0f, 0.5f, 12f);
 		Edge(rig, "PlatformDestroyer", LevelObjectType.PLATFORMDESTROYER, -11f, 0f, 0.5f, 12f);
 
 		var score = Wire(Root("LevelScoreManager").AddComponent<S_LevelScoreManager>(), "levelManagerInst", lm, "smallEnemyScore", 100, "mediumEnemyScore", 200, "largeEnemyScore", 300);
