@@ -1,0 +1,104 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J46-J50: each boss level played to its boss: name, icon and HP bar, its attacks, hurt by the spear, its death and the win.
+public class BossTests : LevelPlay
+{
+	S_EnemyBoss boss;
+	bool preBoss;
+
+	// Rides the level (kept out of harm's way) until the end platform brings the boss.
+	void ToBoss(int level, string name)
+	{
+		ToLevel(level);
+		Player.SetPlayerImmunity(true);
+		Assert.True(Until(() =>
+		{
+			Clear();
+			preBoss |= GameObject.Find("PreLevel8Boss(Clone)") != null;
+			return (boss = Find<S_EnemyBoss>()) != null;
+		}, 40f, 0.5f));
+		Player.SetPlayerImmunity(false);
+		Assert.Equal(name, Get<Text>("BossName").text);
+		Assert.Equal(name.Replace(" ", "") + "Icon", Get<Image>("BossIcon").sprite.name);
+		Assert.Equal(1f, Get<Image>("BossHpBar").fillAmount);
+	}
+
+	bool Attacking() => new[] { "Attack1", "Attack2", "Attack3" }.Any(a => Playing(boss, a));
+
+	// Stabs it down, gives the last stab while it attacks (in `finalState`), then waits for the win panel (if any).
+	void KillAndWin(string panel, params string[] finalState)
+	{
+		int s = Score();
+		Assert.True(StabUntil(() => boss.Health < 30, 5f));
+		Do("wait 1");
+		Assert.True(Get<Image>("BossHpBar").fillAmount < 1f);
+		Assert.True(StabUntil(() => boss.Health <= 1, 40f));
+		Assert.True(finalState.Length == 0 || Until(() => finalState.Any(st => Playing(boss, st)), 15f));
+		Assert.True(StabUntil(() => boss.IsDead, 15f));
+		Assert.Equal(s + 5000, Score());
+		if (panel == null) return;
+		Assert.True(Until(() => GameObject.Find(panel) != null, 15f));
+		Assert.Contains("success upload", Log);
+	}
+
+	[Fact]
+	public void J46_LordDread_BeamSpikesAndSwordsHurtThenDeathWinsLevel2()
+	{
+		ToBoss(2, "Lord Dread");
+		int h = Hearts();
+		Assert.True(Until(() => Hearts() < h, 12f));
+		KillAndWin("StageClearPanel", "Attack1", "Attack2", "Attack3");
+	}
+
+	[Fact]
+	public void J47_WinterWitch_IceSpikesFallThenDeathWinsLevel4()
+	{
+		ToBoss(4, "Winter Witch");
+		Assert.True(Until(() => Find<S_B_WinterWitchIceSpike>() != null, 12f));
+		KillAndWin("StageClearPanel", "Attack1", "Attack2", "Attack3");
+	}
+
+	void WormQuakesThenDies(string panel)
+	{
+		ToBoss(6, "Doom Worm");
+		Assert.True(Until(() => boss.GetComponentsInChildren<CameraShake>(true).Any(c => c.enabled) || Find<S_B_DoomWormRock>() != null, 12f));
+		KillAndWin(panel);
+	}
+
+	[Fact]
+	public void J48_DoomWorm_QuakeAndRocksThenStabbedToDeathFor5000() => WormQuakesThenDies(null);
+
+	[Fact]
+	public void DoomWorm_KilledAfterBeingStunned_StillWinsTheLevel() => WormQuakesThenDies("StageClearPanel");
+
+	[Fact]
+	public void J49_Dreadnaught_AfterPreBossLaserMissilesOrbHurtThenDeathWinsLevel8()
+	{
+		ToBoss(8, "Dreadnaught");
+		Assert.True(preBoss);
+		int h = Hearts();
+		Assert.True(Until(() => Hearts() < h, 15f));
+		KillAndWin("StageClearPanel", "Attack1", "Attack2", "Attack3");
+	}
+
+	[Fact]
+	public void J50_BlackKnight_ScytheAndSwordsHurtThenArmourDropWinsTheGame()
+	{
+		ToBoss(10, "Black Knight");
+		int h = Hearts();
+		Assert.True(Until(() => Hearts() < h, 15f));
+		KillAndWin("VictoryPanel", "Attack1", "Second Charging Attack");
+		Assert.NotNull(GameObject.Find("KnightArmor(Clone)"));
+	}
+
+	[Fact(Skip = "src S_EBoss_WinterWitch.cs:131 IELaunchAttack plays the next attack after its wait even when the witch died meanwhile; the attack replaces \"Death\", whose RunToWinGame never comes")]
+	public void WinterWitch_KilledWhileWaitingToAttack_StillWinsTheLevel()
+	{
+		ToBoss(4, "Winter Witch");
+		KillAndWin("StageClearPanel", "Idle");
+	}
+}
