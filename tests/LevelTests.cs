@@ -191,7 +191,7 @@ public class LevelTests : Play
 	public void J25_Potions_HealthShieldSpearInvulnerableAndUpgrades(string msisdn, int shieldHits)
 	{
 		Start("--msisdn", msisdn);
-		if (msisdn == Inactive) Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton");
+		if (msisdn == Inactive) SkipSignUp();
 		Do("click TapToStartButton", "wait 4", "click PlayButton", "wait 4", "click CloseTutorialButton", "key N", "wait 0.5");
 		int max = Hero.PlayerMaxHealth;
 		TrapHit();
@@ -268,7 +268,8 @@ public class LevelTests : Play
 	public void J26_LastLevelForNonSubscriber_VictoryPanelAndSubscribeOffer()
 	{
 		Start("--msisdn", Inactive, "--level", "5");
-		Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton", "click TapToStartButton", "wait 4", "click PlayButton", "wait 4", "click CloseTutorialButton");
+		SkipSignUp();
+		Do("click TapToStartButton", "wait 4", "click PlayButton", "wait 4", "click CloseTutorialButton");
 		var end = StabUntil("WinLosePanel", 400, true);
 		Assert.Contains("VictoryPanel", end);
 		Assert.DoesNotContain("StageClearPanel", end);

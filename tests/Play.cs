@@ -30,6 +30,9 @@ public abstract class Play : IDisposable
 		return said;
 	}
 
+	// An unsubscribed number at the cover: sign-up skipped and a name given, up to tap-to-start.
+	protected void SkipSignUp() => Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton");
+
 	protected static T Get<T>(string name) where T : Component
 	{
 		var go = EngineHost.FindByName(name);

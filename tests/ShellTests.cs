@@ -104,7 +104,7 @@ public class ShellTests : Play
 		Assert.Contains("NonTelcoSubscribePanel", cover);
 		Assert.Contains("SignUpText \"SIGN UP\"", cover);
 		Assert.Contains("TapToStartButton [button, not interactable]", cover);
-		Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton");
+		SkipSignUp();
 		Assert.Contains("TapToStartButton [button]", Show());
 	}
 
@@ -189,7 +189,8 @@ public class ShellTests : Play
 		Start("--msisdn", Inactive);
 		var slide = Get<GameInfoManager>("GameInfoManager").gameData.ads.menu.slide;
 		slide.Insert(0, slide.First(a => a.action == action));
-		Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton", "click TapToStartButton", "wait 4");
+		SkipSignUp();
+		Do("click TapToStartButton", "wait 4");
 		Assert.Contains(" SubscribeButton [", Show());
 		Do("click SlideBannerButton", "wait 4");
 		Assert.Contains(opens, Show());

@@ -62,7 +62,8 @@ public class ShopTests : Play
 	public void J18_BuyArmour_TooFewGemsOffersGemTab()
 	{
 		Start("--msisdn", "60122222222");
-		Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton", "click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
+		SkipSignUp();
+		Do("click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
 		Do("click BuyButton#3", "click YesButton", "wait 1", "click YesButton");
 		Assert.Contains("ShopGemText \"60\"", Show());
 		Do("click BuyButton#3");
@@ -111,7 +112,8 @@ public class ShopTests : Play
 	public void J20_BuyGemsInLevel_WhenTooFewToRevive()
 	{
 		Start("--msisdn", "60122222222");
-		Do("click SkipSignUpButton", "wait 1", "type NameInput Siti", "click ConfirmNameButton", "click YesButton", "click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
+		SkipSignUp();
+		Do("click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
 		foreach (var row in new[] { "#3", "#1", "#2" }) Do("click BuyButton" + row, "click YesButton", "wait 1", "click YesButton");
 		Assert.Contains("ShopGemText \"0\"", Show());
 		Do("key Escape", "wait 4", "click PlayButton", "wait 4", "click CloseTutorialButton");
