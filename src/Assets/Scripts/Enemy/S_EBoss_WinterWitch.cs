@@ -134,6 +134,8 @@ public class S_EBoss_WinterWitch : S_EnemyBoss
         randomWaitForSec = Random.Range(thisBossInfo.minRandomAtkCooldown, thisBossInfo.maxRandomAtkCooldown);
         yield return new WaitForSeconds(randomWaitForSec);
 
+        if (IsDead) yield break;
+
         randomAttack = Random.Range(0, 3);
         switch (randomAttack)
         {
