@@ -53,9 +53,9 @@ public static class LevelPrefabs
 		flame.layer = TrapLayer;
 		Shot("SandBomb", typeof(S_B_BombThrowerBullet), 0.5f, 0.5f, 1, "Idle:1", "explosionFlame", flame);
 		Shot("StalkerBomb", typeof(S_O_ShadowStalkerBullet1), 0.5f, 0.5f, 1, "BombExplode:0.5:DestroyObject@0.5", "damage", 1);
-		Shot("StalkerArrow", typeof(S_B_ShadowStalkerBullet2), 0.8f, 0.2f, 1, null);
+		Shot("StalkerArrow", typeof(S_B_ShadowStalkerBullet2), 0.8f, 0.2f, 0, null);
 		Shot("SplitFlamingSlime", typeof(S_O_SplitedFlamingSlime), 0.5f, 0.5f, 1, null, "damage", 1);
-		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 1, "Spit:0.5");
+		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 0, "Spit:0.5", "speed", 10f);
 		Shot("ChimeraPoison", typeof(S_B_ChimeraPoisonBullet), 0.5f, 0.5f, 1, "Idle:1", "damage", 1);
 		Shot("ChimeraFireBall", typeof(S_B_ChimeraFireBall), 0.7f, 0.7f, -1, null);
 		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 0, null, "bulletSpeed", 8f);
@@ -83,12 +83,13 @@ public static class LevelPrefabs
 		(EnemiesId.FLYING_SKULL, typeof(S_E_FlyingSkull), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, false, "Move:1", () => new object[] { "flyingSpeed", 6f, "floatingSpeed", 2f }),
 		(EnemiesId.FIRE_SLIME, typeof(S_E_FireSlime), EnemyType.MEDIUM_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[] { "flameSlime", P("SplitFlamingSlime"), "minPressure", 6f, "maxPressure", 9f }),
 		(EnemiesId.GIANT_SPIDER, typeof(S_E_GiantSpider), EnemyType.MEDIUM_ENEMY, 2, 1, 0, 0, false, false, true, "Idle:1;Move:1", () => new object[] { "webPrefab", P("SpiderWeb"), "speed", 12f }),
-		(EnemiesId.SCORPION, typeof(S_E_Scorpion), EnemyType.LARGE_ENEMY, 3, 1, 0, 0, false, false, true, "Idle:1;Move:0.6:Burrow@0.5", () => new object[0]),
+		(EnemiesId.SCORPION, typeof(S_E_Scorpion), EnemyType.LARGE_ENEMY, 3, 1, 0, 0, false, false, true, "Idle:1;Move:0.6:Burrow@0.1", () => new object[] { "distanceBurrow", 25f, "burrowDelay", 0.1f }),
 		(EnemiesId.SAND_DWELLER_WARRIOR, typeof(S_E_SandDwellerWarrior), EnemyType.SMALL_ENEMY, 1, 1, 0, 0, false, false, true, "Idle:1", () => new object[0]),
 		(EnemiesId.SAND_DWELLER_BOMBER, typeof(S_E_SandDwellerBomber), EnemyType.MEDIUM_ENEMY, 1, 1, 1, 0, false, false, true, "Idle:1;Attack:0.5:TossBomb@0.3,BackToIdle@0.5",
 			() => new object[] { "bomb", P("SandBomb"), "throwingForce", 650f, "delay", 0.5f }),
 		(EnemiesId.SHADOW_STALKER, typeof(S_E_ShadowStalker), EnemyType.LARGE_ENEMY, 2, 1, 1, 0, false, false, true,
-			"Run:1;ShadowAttack:0.5:ShootFirstArrow@0;ArrowAttack:0.5:ShootSecondArrow@0.3", () => new object[] { "firstArrow", P("StalkerBomb"), "secondArrow", P("StalkerArrow"), "sprintSpeed", 2f }),
+			"Run:1;ShadowAttack:0.5:ShootFirstArrow@0;ArrowAttack:0.5:ShootSecondArrow@0.3", () => new object[] { "firstArrow", P("StalkerBomb"), "secondArrow", P("StalkerArrow"), "sprintSpeed", 2f,
+				"passingPlayerDistance", 25f, "jumpSpeed", 20f, "jumpDelay", 1f, "arrowInitialX", -1.2f, "arrowInitialY", 1f }),
 		(EnemiesId.DRAGON, typeof(S_E_Dragon), EnemyType.LARGE_ENEMY, 3, 1, 1, 0, false, false, false, "Idle:1;Attack:0.6:FireFlamingBall@0.3,BackToIdle@0.6",
 			() => new object[] { "fireBall", P("DragonFireBall"), "viewportXPos", 0.8f, "floatingSpeed", 2f, "offsetY", 0.5f, "fireCount", 3, "comeInSpeed", 5f, "stayingTime", 6f, "hitFeedbackDuration", 0.2f }),
 		(EnemiesId.CHIMERA, typeof(S_E_Chimera), EnemyType.LARGE_ENEMY, 3, 1, 1, 0, false, false, true, "Idle:3:SnakeAttack@1,LionAttack@2,Loop@3",
@@ -136,6 +137,10 @@ public static class LevelPrefabs
 			case S_E_Scorpion _:
 				G("sandDigging").SetActive(false);
 				G("giantScorpion_sr").SetActive(false);
+				var body = (BoxCollider2D)Build.Get(e, "bodyCollider");
+				body.size = new Vector2(1.2f, 1.6f);
+				body.offset = new Vector2(0f, 0.8f);
+				body.enabled = ((Behaviour)Build.Get(e, "tailCollider2")).enabled = false;
 				break;
 			case S_E_GoblinArcher a:
 				a.arrowSpawnPos.localPosition = new Vector3(-1.2f, 0.8f, 0f);
