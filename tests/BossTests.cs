@@ -95,7 +95,7 @@ public class BossTests : LevelPlay
 		Assert.NotNull(GameObject.Find("KnightArmor(Clone)"));
 	}
 
-	[Fact(Skip = "src S_EBoss_WinterWitch.cs:131 IELaunchAttack plays the next attack after its wait even when the witch died meanwhile; the attack replaces \"Death\", whose RunToWinGame never comes")]
+	[Fact]
 	public void WinterWitch_KilledWhileWaitingToAttack_StillWinsTheLevel()
 	{
 		ToBoss(4, "Winter Witch");

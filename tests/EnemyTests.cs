@@ -124,7 +124,7 @@ public class EnemyTests : LevelPlay
 		});
 	}
 
-	[Fact(Skip = "the web, a falling trigger, drops through the ground under the player and never slows him")]
+	[Fact]
 	public void J35_GiantSpider_CrawlsOnRoofSpitsSlowingWebThenStabbedFor200()
 	{
 		ToLevel(2);
@@ -202,29 +202,32 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J41_Scorpion_StabbedItBurrowsButItsBodyStillHurts()
+	public void J41_Scorpion_StabbedItBurrowsResurfacesAheadThenStabbedFor300()
 	{
 		ToLevel(5);
-		int h = Hearts(), s = Score();
+		int s = Score();
 		var scorpion = Spawn<S_E_Scorpion>(EnemiesId.SCORPION);
 		Assert.True(StabUntil(() => scorpion.Health < 3));
 		Assert.True(Playing(scorpion, "Move"));
 		var dig = scorpion.transform.Find("sandDigging").gameObject;
 		Assert.True(Until(() => dig.activeSelf, 1f));
-		Assert.True(Until(() => Hearts() < h, 2f));
-		Assert.Equal(s, Score());
+		Assert.True(Until(() => scorpion.transform.position.x - PlayerX > 12f, 2f));
+		Assert.True(Until(() => { Do("tap 0.8 0.5"); return scorpion.IsDead; }, 4f, 0.1f));
+		Assert.Equal(s + 300, Score());
 	}
 
-	[Fact(Skip = "the reflected second arrow does not hurt the stalker")]
+	[Fact]
 	public void J42_ShadowStalker_AmbushBombHurtsThenReflectedArrowHurtsIt()
 	{
-		ToLevel(7);
+		ToLevel(7, "4");
 		int h = Hearts();
 		var stalker = Spawn<S_E_ShadowStalker>(EnemiesId.SHADOW_STALKER);
 		Assert.True(Until(() => Find<S_O_ShadowStalkerBullet1>() != null, 8f));
 		Assert.True(Until(() => Hearts() < h, 4f));
+		Assert.True(Until(() => Find<S_B_ShadowStalkerBullet2>() != null, 8f));
 		StabWhenNear(Find<S_B_ShadowStalkerBullet2>);
 		Assert.True(Until(() => stalker.Health < 2, 3f));
+		Assert.Equal(h - 1, Hearts());
 	}
 
 	[Fact]

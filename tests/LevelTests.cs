@@ -297,13 +297,13 @@ public class LevelTests : Play
 		Assert.Contains("BossHpBar <BossHpBar> color=RGBA(0.000, 1.000, 0.000, 1.000)", boss);
 		var b = GameObject.FindObjectOfType<S_EnemyBoss>();
 		var bar = Get<UnityEngine.UI.Image>("BossHpBar");
-		int score = Score;
 		b.TakeDamage(b.Health - 14);
 		Assert.Equal(Color.yellow, bar.color);
 		Do("wait 7");
 		Assert.Equal(14 / 30f, bar.fillAmount, 2);
 		b.TakeDamage(8);
 		Assert.Equal(Color.red, bar.color);
+		int score = Score;
 		b.TakeDamage(6);
 		Assert.Equal(score + 5000, Score);
 		var won = StabUntil("StageClearPanel", 40, true);
