@@ -115,6 +115,7 @@ public static class LevelScenes
 		var follow = Child(rig, "FollowCamSpawnPoint");
 		var back = Edge(rig, "OffScreenBackCollider", LevelObjectType.OFFSCREENDESTROYER, -9f, 0f, 1f, 12f, lm, EnemyLayer, TrapLayer);
 		var front = Edge(rig, "OffScreenFrontCollider", LevelObjectType.FRONTOFFSCREENDESTROYER, 9f, 0f, 1f, 12f, lm);
+		Edge(rig, "OffScreenBottomCollider", LevelObjectType.OFFSCREENDESTROYER, 0f, -10f, 20f, 1f, lm, EnemyLayer, TrapLayer);
 		Edge(rig, "EnemyActivator", LevelObjectType.ENEMY_ACTIVATOR, 7.5f, 0f, 0.5f, 12f);
 		Edge(rig, "EnemyDeactivator", LevelObjectType.ENEMY_DEACTIVATOR, -8.5f, 0f, 0.5f, 12f);
 		Edge(rig, "PlatformDestroyer", LevelObjectType.PLATFORMDESTROYER, -11f, 0f, 0.5f, 12f);

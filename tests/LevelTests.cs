@@ -92,8 +92,7 @@ public class LevelTests : Play
 		}
 		Assert.DoesNotContain("L3_Start(Clone)", s);
 		Assert.Contains("ConfirmationContent \"Revive with 5 gems?\"", s);
-		Assert.Contains("PlayerCharacter(Clone) anim=Death", s);
-		Assert.True(Hero.transform.position.y < -9f, "fell into a pit: y " + Hero.transform.position.y);
+		Assert.True(Hero.transform.position.y < LevelPrefabs.GroundTop - 4f, "fell into a pit: y " + Hero.transform.position.y);
 		Assert.True(Get<UnityEngine.UI.Slider>("ProgressSlider").value > 0f);
 	}
 

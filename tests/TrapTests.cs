@@ -49,14 +49,12 @@ public class TrapTests : LevelPlay
 	}
 
 	[Fact]
-	public void J51_PitFall_PlacedOverAGap_DropsUnderThePlayerWhoFallsToDeath()
+	public void J51_PitFall_PlacedOverAGap_DropsUnderThePlayerWhoFallsOutOfTheRun()
 	{
 		var pit = PitOnLevel3();
-		Assert.True(Until(() => Player.IsDead, 6f));
-		Assert.True(Player.transform.position.y < LevelPrefabs.GroundTop - 2f);
-		Assert.Equal(0, Hearts());
-		Assert.True(Until(() => pit == null, 3f));
+		Assert.True(Until(() => pit == null || pit.pinFallTrap.transform.position.y < LevelPrefabs.GroundTop - 2f, 6f));
 		Assert.True(Until(() => GameObject.Find("ConfirmationPanel") != null, 3f));
+		Assert.True(Player.transform.position.y < LevelPrefabs.GroundTop - 4f);
 	}
 
 	[Fact]

@@ -15,7 +15,6 @@ public class CharacterLogic : S_Player
     [SerializeField] private float jumpForce = 14f;
     [SerializeField] private float gravityScale = 3f;
     [SerializeField] private float speedEffectOffset = 2f;
-    [SerializeField] private float fallDeathDepth = 6f;
 
     [Header("Attack")]
     [SerializeField] private S_B_PlayerBullet spear;
@@ -113,8 +112,6 @@ public class CharacterLogic : S_Player
             transform.localPosition = localPos;
             thisRigidbody2D.velocity = Vector2.zero;
         }
-        else if (!isAutoMoving && transform.localPosition.y < homeLocalPos.y - fallDeathDepth)
-            FallToDeath();
     }
 
     private void OnTriggerEnter2D(Collider2D _collision)
@@ -366,13 +363,6 @@ public class CharacterLogic : S_Player
             finishReached = true;
             levelManagerInst.EndGame(true);
         }
-    }
-
-    private void FallToDeath()
-    {
-        SetHealth(0);
-        SetIsDead(true);
-        OnUnitDestroyed();
     }
 
     private Transform GetSpawnCheckpoint()
