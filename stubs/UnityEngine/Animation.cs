@@ -20,14 +20,21 @@ namespace UnityEngine
         internal sealed class State
         {
             public float length;
+            public int layer;
             public (string method, float time)[] events;
+        }
+
+        // Each layer plays one state at a time, as Unity's animator layers do.
+        struct Layer
+        {
+            public string current;
+            public float time;
+            public int fired;
         }
 
         internal Dictionary<string, State> states = new Dictionary<string, State>();
         Dictionary<int, object> parameters = new Dictionary<int, object>();
-        string current;
-        float stateTime;
-        int fired;
+        Layer[] layers = new Layer[4];
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -46,13 +53,14 @@ namespace UnityEngine
         {
             base.Reinit();
             parameters = new Dictionary<int, object>(parameters);
+            layers = (Layer[])layers.Clone();
         }
 
-        internal void SetState(string state, float length, (string, float)[] events)
+        internal void SetState(int layer, string state, float length, (string, float)[] events)
         {
             states = new Dictionary<string, State>(states)
             {
-                [state] = new State { length = length, events = events.OrderBy(e => e.Item2).ToArray() }
+                [state] = new State { length = length, layer = layer, events = events.OrderBy(e => e.Item2).ToArray() }
             };
         }
 
@@ -60,28 +68,34 @@ namespace UnityEngine
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            if (current == stateName && float.IsNegativeInfinity(normalizedTime)) return;
-            current = stateName;
-            float len = states.TryGetValue(stateName, out var s) ? s.length : 1f;
-            stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * len;
-            fired = 0;
-            if (s != null) while (fired < s.events.Length && s.events[fired].time < stateTime) fired++;
+            bool known = states.TryGetValue(stateName, out var s);
+            ref var l = ref layers[layer >= 0 ? layer : known ? s.layer : 0];
+            if (l.current == stateName && float.IsNegativeInfinity(normalizedTime)) return;
+            l.current = stateName;
+            float len = known ? s.length : 1f;
+            l.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * len;
+            l.fired = 0;
+            if (s != null) while (l.fired < s.events.Length && s.events[l.fired].time < l.time) l.fired++;
         }
 
         internal void Tick()
         {
-            if (current == null || !isActiveAndEnabled) return;
-            stateTime += Time.deltaTime * speed;
-            if (!states.TryGetValue(current, out var s)) return;
-            var state = current;
-            while (fired < s.events.Length && s.events[fired].time <= stateTime + 1e-5f && current == state && !destroyed)
-                go.SendMessage(s.events[fired++].method);
+            for (int i = 0; i < layers.Length; i++)
+            {
+                if (layers[i].current == null || !isActiveAndEnabled) continue;
+                layers[i].time += Time.deltaTime * speed;
+                var state = layers[i].current;
+                if (!states.TryGetValue(state, out var s)) continue;
+                while (layers[i].fired < s.events.Length && s.events[layers[i].fired].time <= layers[i].time + 1e-5f && layers[i].current == state && !destroyed)
+                    go.SendMessage(s.events[layers[i].fired++].method);
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float len = current != null && states.TryGetValue(current, out var s) ? s.length : 1f;
-            return new AnimatorStateInfo { state = current, length = len, normalizedTime = len > 0 ? stateTime / len : 0 };
+            var l = layerIndex >= 0 && layerIndex < layers.Length ? layers[layerIndex] : default;
+            float len = l.current != null && states.TryGetValue(l.current, out var s) ? s.length : 1f;
+            return new AnimatorStateInfo { state = l.current, length = len, normalizedTime = len > 0 ? l.time / len : 0 };
         }
 
         T Get<T>(int id) => parameters.TryGetValue(id, out var v) && v is T t ? t : default;
