@@ -296,13 +296,19 @@ public static class Game
 	}
 	#endregion
 
+	// The state each animator layer plays, joined with " + ".
 	static string AnimState(Animator a)
 	{
-		object info = a.GetCurrentAnimatorStateInfo(0);
-		var m = (MemberInfo)info.GetType().GetField("state", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-			?? info.GetType().GetProperty("state", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-		var v = m is FieldInfo f ? f.GetValue(info) : (m as PropertyInfo)?.GetValue(info);
-		return v?.ToString() ?? "-";
+		var states = new List<string>();
+		for (int layer = 0; layer < 4; layer++)
+		{
+			object info = a.GetCurrentAnimatorStateInfo(layer);
+			var m = (MemberInfo)info.GetType().GetField("state", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+				?? info.GetType().GetProperty("state", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			var v = m is FieldInfo f ? f.GetValue(info) : (m as PropertyInfo)?.GetValue(info);
+			if (v != null) states.Add(v.ToString());
+		}
+		return states.Count == 0 ? "-" : string.Join(" + ", states);
 	}
 
 	#region inspect

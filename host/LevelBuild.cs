@@ -63,7 +63,9 @@ public static class LevelBuild
 		var a = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
 		foreach (var st in states.Split(';', StringSplitOptions.RemoveEmptyEntries))
 		{
-			var p = st.Split(':');
+			// "N|State:…" puts the state on layer N.
+			int layer = st.Contains('|') ? int.Parse(st.Split('|')[0]) : 0;
+			var p = st.Substring(st.IndexOf('|') + 1).Split(':');
 			var evs = new List<(string, float)>();
 			if (p.Length > 2)
 			{
@@ -73,7 +75,7 @@ public static class LevelBuild
 					evs.Add((q[0].Trim(), F(q[1])));
 				}
 			}
-			EngineHost.SetAnimatorState(a, p[0].Trim(), F(p[1]), evs.ToArray());
+			EngineHost.SetAnimatorState(a, layer, p[0].Trim(), F(p[1]), evs.ToArray());
 		}
 		return a;
 	}

@@ -157,7 +157,7 @@ public static class LevelScenes
 	{
 		var canvas = Root("LevelUI");
 		var ui = canvas.AddComponent<C_LevelUIManager>();
-		Anim(canvas, "Empty:1;ComboEmpty:0.5;Show Boss Warning:1:PlayWarningTextBounceAnim@0.9;Boss Warning Popping:2:IEDelayInBossWarning@0.1,ShowBossHealthProgressBar@2;Show Boss Indicator:1");
+		Anim(canvas, "Show Boss Warning:1:PlayWarningTextBounceAnim@0.9;Boss Warning Popping:2:IEDelayInBossWarning@0.1,ShowBossHealthProgressBar@2;1|Empty:1;1|Show Boss Indicator:1;2|ComboEmpty:0.5");
 		var top = Panel(canvas, "TopBar", true);
 		Btn(top, "PauseButton", ui.PauseButton);
 		var bossInfo = Panel(top, "BossInfo");

@@ -22,6 +22,8 @@ public class BossTests : LevelPlay
 			return (boss = Find<S_EnemyBoss>()) != null;
 		}, 40f, 0.5f));
 		Player.SetPlayerImmunity(false);
+		var warning = GameObject.Find("LevelUI").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+		Assert.True(warning.IsName("Show Boss Warning") || warning.IsName("Boss Warning Popping"));
 		Assert.Equal(name, Get<Text>("BossName").text);
 		Assert.Equal(name.Replace(" ", "") + "Icon", Get<Image>("BossIcon").sprite.name);
 		Assert.Equal(1f, Get<Image>("BossHpBar").fillAmount);
