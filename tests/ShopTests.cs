@@ -13,6 +13,14 @@ public class ShopTests : Play
 		Do("click TapToStartButton", "wait 4", "click " + button, "wait 4");
 	}
 
+	// An unsubscribed number that skipped the sign-up: a new temporary account.
+	void ToShopUnsubscribed()
+	{
+		Start("--msisdn", "60122222222");
+		SkipSignUp();
+		Do("click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
+	}
+
 	[Fact]
 	public void J17_Shop_RowsByTabAndBackToMenu()
 	{
@@ -61,9 +69,7 @@ public class ShopTests : Play
 	[Fact]
 	public void J18_BuyArmour_TooFewGemsOffersGemTab()
 	{
-		Start("--msisdn", "60122222222");
-		SkipSignUp();
-		Do("click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
+		ToShopUnsubscribed();
 		Do("click BuyButton#3", "click YesButton", "wait 1", "click YesButton");
 		Assert.Contains("ShopGemText \"60\"", Show());
 		Do("click BuyButton#3");
@@ -111,9 +117,7 @@ public class ShopTests : Play
 	[Fact]
 	public void J20_BuyGemsInLevel_WhenTooFewToRevive()
 	{
-		Start("--msisdn", "60122222222");
-		SkipSignUp();
-		Do("click TapToStartButton", "wait 4", "click ShopButton", "wait 4");
+		ToShopUnsubscribed();
 		foreach (var row in new[] { "#3", "#1", "#2" }) Do("click BuyButton" + row, "click YesButton", "wait 1", "click YesButton");
 		Assert.Contains("ShopGemText \"0\"", Show());
 		Do("key Escape", "wait 4", "click PlayButton", "wait 4", "click CloseTutorialButton");
