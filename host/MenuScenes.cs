@@ -71,11 +71,7 @@ public static class MenuScenes
 		amount.gameObject.SetActive(false);
 		Build.Set(mm, "freeGemAmount", amount);
 
-		Build.Btn("PlayButton", t, () =>
-		{
-			mm.StartLevelInfo();
-			C_GameManager.Instance.SwitchScene("Game Scene", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1f), C_GameManager.Instance.FakeLoad(0f, 0.5f, 1f));
-		}, "Play", true, "play");
+		Build.Btn("PlayButton", t, mm.StartLevelInfo, "Play", true, "play");
 		Build.Btn("EndlessButton", t, mm.ToggleEndless, "Endless", true, "endless");
 		Build.Btn("ShopButton", t, () => mm.ToggleShop(false), "Shop", true, "shop");
 		Build.Btn("LeaderboardButton", t, mm.ToggleLeaderboar, "Leaderboard", true, "leaderboard");

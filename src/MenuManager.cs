@@ -366,5 +366,9 @@ public class MenuManager : MonoBehaviour {
         AccountManager.Instance.CachedGameLevel = C_GameManager.Instance.GetGameStartingLevel();
         AccountManager.Instance.CachedGameHealth = Singleton<G_StaticDatas>.Instance.GetHorseRiderModelInfo(AccountManager.Instance.GetRiderLevel()).maxHealth;
         AccountManager.Instance.CachedLevelScore = new LevelScoreInfo();
+
+        C_GameManager.Instance.SwitchScene("Game Scene",
+            new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, duration: 1f),
+            C_GameManager.Instance.FakeLoad(0.0f, 0.5f, 1.0f));
     }
 }
