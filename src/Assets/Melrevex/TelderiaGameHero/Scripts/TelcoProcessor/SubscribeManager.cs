@@ -280,7 +280,7 @@ namespace PelleVio
                             case "320":
                                 Messager.ShowMessage("Error", "You are not a Game Hero subscriber. Please tap ok to subscribe", () =>
                                 {
-                                    TelcoLogin();
+                                    CloseExistingUserPanel();
                                 },
                                 () =>
                                 {
