@@ -152,7 +152,11 @@ public static class LevelBuild
 		if (t == typeof(Transform)) return go.transform;
 		if (t == typeof(Button)) go.AddComponent<Image>();
 		var made = Comp(go, t);
-		if (made is CameraShake cs) cs.enabled = false;
+		if (made is CameraShake cs)
+		{
+			cs.enabled = false;
+			cs.shakeDuration = 1f;
+		}
 		if (made is S_LevelObject lo)
 		{
 			Box(go, 1f, 1f);

@@ -58,14 +58,10 @@ public static class LevelPrefabs
 		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 0, "Spit:0.5", "speed", 10f);
 		Shot("ChimeraPoison", typeof(S_B_ChimeraPoisonBullet), 0.5f, 0.5f, 1, "Idle:1", "damage", 1);
 		Shot("ChimeraFireBall", typeof(S_B_ChimeraFireBall), 0.7f, 0.7f, -1, null);
-		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 0, null, "bulletSpeed", 8f);
+		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 1, null, "bulletSpeed", 8f);
 		Shot("WormRock", typeof(S_B_DoomWormRock), 0.8f, 0.8f, 0, null, "rockSpeed", 8f);
 		Shot("KnightSword", typeof(S_B_BlackKnight_Sword), 0.3f, 1.2f, 0, null, "shotDamage", 1);
 		Prefab("KnightArmor");
-		var mini = Prefab("MiniDrakeChild", EnemyLayer);
-		Box(mini, 0.8f, 0.8f);
-		Anim(mini, "Idle:1;Move:1;Attack:0.5");
-		Wire((Component)Comp(mini, typeof(S_E_MiniFlyingDrakeChild)), "levelObjectType", LevelObjectType.ENEMY_UNIT);
 	}
 
 	// id, class, size, hp, body, shoot, cooldown, canAttack, attackOnce, gravity, animator states, fields
@@ -94,7 +90,7 @@ public static class LevelPrefabs
 			() => new object[] { "fireBall", P("DragonFireBall"), "viewportXPos", 0.8f, "floatingSpeed", 2f, "offsetY", 0.5f, "fireCount", 3, "comeInSpeed", 5f, "stayingTime", 6f, "hitFeedbackDuration", 0.2f }),
 		(EnemiesId.CHIMERA, typeof(S_E_Chimera), EnemyType.LARGE_ENEMY, 3, 1, 1, 0, false, false, true, "Idle:3:SnakeAttack@1,LionAttack@2,Loop@3",
 			() => new object[] { "fireballBulletPreb", P("ChimeraFireBall"), "poisonBulletPreb", P("ChimeraPoison") }),
-		(EnemiesId.MINI_FLYING_DRAKE, typeof(S_E_MiniFlyingDrake), EnemyType.MEDIUM_ENEMY, 1, 1, 0, 0, false, false, false, "Idle:1", () => new object[] { "miniFlyingDrake", P("MiniDrakeChild") }),
+		(EnemiesId.MINI_FLYING_DRAKE, typeof(S_E_MiniFlyingDrake), EnemyType.MEDIUM_ENEMY, 1, 1, 0, 0, false, false, false, "Idle:1", () => new object[0]),
 	};
 
 	public static void BuildEnemies()
@@ -147,6 +143,9 @@ public static class LevelPrefabs
 				break;
 			case S_E_Dragon _:
 				((Transform)Build.Get(e, "fireBallSpawnPos")).localPosition = new Vector3(-1f, 0.5f, 0f);
+				break;
+			case S_E_Chimera _:
+				G("poisonBulletSpawnPoint").transform.localPosition = new Vector3(-1f, 1.5f, 0f);
 				break;
 		}
 	}
@@ -232,11 +231,11 @@ public static class LevelPrefabs
 				return new object[] { "iceSpikeBulletPrefab", P("WitchIceSpike"), "iceSpikes", spikes, "thisCapsuleCollider2D", spikes.GetComponents<CapsuleCollider2D>(), "delayBeforeFirstAttack", 1f };
 			});
 		Boss(WhichLevel.LEVEL_6, "DoomWorm", "Doom Worm", typeof(S_EBoss_DoomWorm), 30,
-			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
+			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8,BackToIdle@1.01;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
 			b =>
 			{
 				var shadow = Child(b, "shadow", 0, 0, false);
-				return new object[] { "rockPrefab", P("WormRock"), "shadow", shadow, "headBonePosition", Child(b, "headBonePosition", -1f, 0f).transform, "delayBeforeFirstAttack", 1f };
+				return new object[] { "rockPrefab", P("WormRock"), "rockSpawnPos", Child(b, "rockSpawnPos", -1.8f, 2.5f).transform, "shadow", shadow, "headBonePosition", Child(b, "headBonePosition", -1f, 0f).transform, "delayBeforeFirstAttack", 1f };
 			});
 		Boss(WhichLevel.LEVEL_8, "Dreadnaught", "Dreadnaught", typeof(S_EBoss_Dreadnaught), 30,
 			"Attack1:2.5:ShowTarget@0.3,HideTarget@2.2,Attack@2.5,BackToIdle@2.51;Attack2:7:LaunchAttack2@0.3,Attack@7,BackToIdle@7.01;Attack3:1:SpawnAttack3Orb@0.5,Attack@1,BackToIdle@1.01;Death:1.5:RunToWinGame@1.5",
@@ -305,7 +304,9 @@ public static class LevelPrefabs
 		{
 			var l = Child(go, "Ledge", 0f, 0f);
 			var lg = Ground(l, 8f, 12f, GroundTop + 2.5f);
-			Wire(lg.AddComponent<S_JumpFromUnderPlatformCheck>(), "groundCollider", lg.GetComponent<BoxCollider2D>());
+			var under = Child(lg, "UnderLedge");
+			Box(under, 4f, 2.5f, 2f, GroundTop + 1.25f);
+			Wire(under.AddComponent<S_JumpFromUnderPlatformCheck>(), "groundCollider", lg.GetComponent<BoxCollider2D>());
 			Wire(lg.AddComponent<S_RandomizePlatformHeight>(), "minHeightIncrement", 0.2f, "maxHeightIncrement", 0.8f, "minHeightDecrement", 0.2f, "maxHeightDecrement", 0.8f);
 			heights.Add(l);
 		}

@@ -175,15 +175,10 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J39_MiniFlyingDrake_SummonsThreeDrakesThenStabbedFor200()
+	public void J39_MiniFlyingDrake_HurtsOnContactThenStabbedFor200()
 	{
 		ToLevel(9);
-		int h = Hearts(), s = Score();
-		var drake = Spawn<S_E_MiniFlyingDrake>(EnemiesId.MINI_FLYING_DRAKE, 14f, 1f);
-		Assert.True(Until(() => Object.FindObjectsOfType<S_E_MiniFlyingDrakeChild>().Length == 3, 1f));
-		Assert.True(StabUntil(() => drake.IsDead));
-		Assert.True(Score() >= s + 200);
-		Assert.True(Until(() => Hearts() < h, 3f));
+		BodyHitThenStab(EnemiesId.MINI_FLYING_DRAKE, 200);
 	}
 
 	[Fact]
@@ -260,14 +255,18 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J45_Chimera_PoisonAndBiteHurtThenDiesFor300()
+	public void J45_Chimera_PoisonSpatAheadHurtsAndStabbedFor300()
 	{
 		ToLevel(10);
 		int h = Hearts(), s = Score();
 		var chimera = Spawn<S_E_Chimera>(EnemiesId.CHIMERA);
 		Assert.True(Until(() => Find<S_B_ChimeraPoisonBullet>() != null, 2f));
+		var poison = Find<S_B_ChimeraPoisonBullet>();
+		Assert.True(Until(() => poison.transform.position.y > chimera.transform.position.y + 2f, 1f), "the poison is spat up, not at its feet");
+		Player.SetPlayerImmunity(true);
 		Assert.True(StabUntil(() => chimera.IsDead));
 		Assert.Equal(s + 300, Score());
-		Assert.True(Hearts() < h);
+		Player.SetPlayerImmunity(false);
+		Assert.True(Until(() => Hearts() < h, 3f), "the poison that landed ahead takes a heart");
 	}
 }

@@ -97,6 +97,25 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void J22_JumpFromUnderALedge_ItLetsThePlayerThroughThenTurnsSolid()
+	{
+		ToLevel("--level", "3");
+		Hero.SetPlayerImmunity(true);
+		S_JumpFromUnderPlatformCheck check = null;
+		for (int i = 0; i < 1800 && check == null; i++)
+		{
+			Do("wait 0.0167");
+			check = GameObject.FindObjectsOfType<S_JumpFromUnderPlatformCheck>().FirstOrDefault(c => c.transform.position.x - Hero.transform.position.x is > 0f and < 2f);
+		}
+		var ledge = (BoxCollider2D)Build.Get(check, "groundCollider");
+		Assert.False(ledge.isTrigger);
+		Do("tap 0.2 0.5", "wait 0.3");
+		Assert.True(ledge.isTrigger);
+		Do("wait 1");
+		Assert.False(ledge.isTrigger);
+	}
+
+	[Fact]
 	public void J23_Player_StabJumpHurtBlinkAndDie()
 	{
 		ToLevel();

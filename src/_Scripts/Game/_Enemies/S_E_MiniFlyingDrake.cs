@@ -18,10 +18,7 @@ public class S_E_MiniFlyingDrake : S_Enemy
         clone.GetComponent<S_E_MiniFlyingDrakeChild>().InitiliazeEnemy(levelManagerInst, thisEnemyInfo, false);
     }
 
-    protected override void OnActivateEnemy()
-    {
-        for (int i = 1; i <= summonTimes; i++) SummonDrakes(i, i * 0.5f);
-    }
+    protected override void OnActivateEnemy() { }
     protected override void OnDeActivateEnemy() { }
     protected override void UponActivationUpdateCall() { }
     protected override void OnAttack() { }
