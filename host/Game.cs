@@ -236,6 +236,12 @@ public static class Game
 	{
 		var go = Find(name);
 		if (go == null) return;
+		if (go.GetComponent<Slider>() is Slider slider && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+		{
+			slider.value = value;
+			Print(go.name + " = " + F(slider.value));
+			return;
+		}
 		foreach (var c in go.GetComponents<Component>().OrderBy(c => c is Text ? 1 : 0))
 		{
 			var p = c.GetType().GetProperty("text");

@@ -102,6 +102,12 @@ public static class ShopScene
 			toggles[i].isOn = i == 0;
 			toggles[i].onValueChanged.AddListener(isOn =>
 			{
+				// The tabs' toggle group does not allow switching off: the open tab stays on.
+				if (!isOn && !Array.Exists(toggles, t => t.isOn))
+				{
+					toggles[n].isOn = true;
+					return;
+				}
 				buttons[n].Toggle(isOn);
 				if (!isOn) return;
 				sm.OpenToggleTab(((ToggleButton.ToggleType)n).ToString());

@@ -280,9 +280,10 @@ public class ShellTests : Play
 		ToMenuAsNewPlayer();
 		Do("click SubscribeButton");
 		Assert.Contains("[Messager] Error: You are not a Game Hero subscriber", Do("click ExistingYesButton", "wait 1"));
-		Do("click NoButton", "wait 1");
+		Do("click YesButton", "wait 1");
+		Assert.Contains("ConfirmSubscribeButton [button]", Show());
 		Game.Server.Msisdn = Subscriber;
-		Assert.Contains("[Messager] Success: Login Successful.", Do("click SubscribeButton", "click ExistingYesButton", "wait 1"));
+		Assert.Contains("[Messager] Success: Login Successful.", Do("click AlreadySubscriberButton", "click ExistingYesButton", "wait 1"));
 		Do("click YesButton", "wait 1", "click YesButton", "click ShopButton", "wait 4");
 		Assert.Contains("Scene: ShopScene", Show());
 	}
@@ -365,6 +366,8 @@ public class ShellTests : Play
 		var back = Show();
 		Assert.Contains("BGMVolumeText \"100\"", back);
 		Assert.Contains("BGMSource playing bgm_menu vol=1", back);
+		Do("type BGMSlider 0.5", "wait 0.1");
+		Assert.Contains("BGMSource playing bgm_menu vol=0.5", Show());
 		Do("click CloseAudioSettingButton");
 		Assert.Contains("AudioSettingsButton [button]", Show());
 	}
@@ -466,8 +469,8 @@ public class ShellTests : Play
 		Assert.DoesNotContain("ClearStagePanel", resumed);
 		Do("click WheelSETTINGSButton");
 		Assert.Contains("SettingsPanel", Show());
-		Do("click WheelMenuButton(Clone)#3", "wait 4");
-		Assert.Contains("Scene: ShopScene", Show());
+		Do("click WheelMenuButton(Clone)#1", "wait 4");
+		Assert.Contains("Scene: Game Scene", Show());
 	}
 
 	[Fact]

@@ -38,8 +38,9 @@ public class ShopTests : Play
 		Assert.Contains("ArmorTab [toggle off]", potion);
 		Assert.DoesNotContain("ArmorRow", potion);
 		Assert.Contains("NameText \"Rainbow Potion\"", potion);
-		Do("click GemTab");
+		Do("click GemTab", "click GemTab");
 		var gem = Show();
+		Assert.Contains("GemTab [toggle on]", gem);
 		Assert.Contains("ShopTitle \"Gem\"", gem);
 		Assert.Contains("GemName \"Chest of Gems\"", gem);
 		Assert.Contains("GemOriginalPrice \"RM 9.90\"", gem);
