@@ -126,7 +126,7 @@ namespace UniRx
 
     public static class ObservableWWW
     {
-        public static RxStream<string> Post(string url, WWWForm content, Dictionary<string, string> headers, IProgress<float> progress = null)
+        public static RxStream<string> Post(string url, WWWForm content, Dictionary<string, string> headers)
         {
             return new RxStream<string>(Rx.Create<string>(o =>
             {

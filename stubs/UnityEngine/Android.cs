@@ -12,7 +12,7 @@ namespace UnityEngine
         readonly string className;
         readonly Dictionary<string, object> extras = new Dictionary<string, object>();
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
         }

@@ -27,7 +27,6 @@ namespace UnityEngine
             public MonoBehaviour mb;
             public string name;
             public double at;
-            public float rate;
         }
 
         internal static IEnumerable<Object> Live()
@@ -88,15 +87,15 @@ namespace UnityEngine
                     bool on = mb.awoken && mb.isActiveAndEnabled;
                     if (on && !mb.enabledSent) { mb.enabledSent = true; Send(mb, "OnEnable"); }
                     else if (!on && mb.enabledSent) { mb.enabledSent = false; Send(mb, "OnDisable"); }
-                    if (!g.activeInHierarchy) StopRoutines(mb, null);
+                    if (!g.activeInHierarchy) StopRoutines(mb);
                 }
             }
             if (recurse && !g.destroyed) foreach (var ch in g.tr.children.ToArray()) Refresh(ch.go);
         }
 
-        internal static void Destroy(Object o, float t)
+        internal static void Destroy(Object o)
         {
-            if (o != null) doomed.Add((o, Time.now + t));
+            if (o != null) doomed.Add((o, Time.now));
         }
 
         internal static void DestroyNow(Object o)
@@ -151,16 +150,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, root = e };
+            var co = new Coroutine { owner = mb };
             co.stack.Push(e);
             routines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void StopRoutines(MonoBehaviour mb, IEnumerator e)
+        internal static void StopRoutines(MonoBehaviour mb)
         {
-            foreach (var co in routines) if (ReferenceEquals(co.owner, mb) && (e == null || ReferenceEquals(co.root, e))) co.done = true;
+            foreach (var co in routines) if (ReferenceEquals(co.owner, mb)) co.done = true;
         }
 
         static void Advance(Coroutine co)
@@ -202,8 +201,8 @@ namespace UnityEngine
             routines.RemoveAll(c => c.done);
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float t, float rate) =>
-            invokes.Add(new Invocation { mb = mb, name = name, at = Time.now + t, rate = rate });
+        internal static void AddInvoke(MonoBehaviour mb, string name, float t) =>
+            invokes.Add(new Invocation { mb = mb, name = name, at = Time.now + t });
 
         static void TickInvokes()
         {
@@ -211,7 +210,7 @@ namespace UnityEngine
             {
                 if (i.mb.destroyed) { invokes.Remove(i); continue; }
                 if (Time.now < i.at - 1e-6) continue;
-                if (i.rate > 0) i.at += i.rate; else invokes.Remove(i);
+                invokes.Remove(i);
                 Send(i.mb, i.name);
             }
         }

@@ -100,9 +100,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static void SetAnimatorState(Animator a, string state, float length, params (string method, float time)[] events) =>
-            SetAnimatorState(a, 0, state, length, events);
-
         // A state on another of the animator's layers (0-3): each layer plays its own state.
         public static void SetAnimatorState(Animator a, int layer, string state, float length, params (string method, float time)[] events) =>
             a.SetState(layer, state, length, events ?? Array.Empty<(string, float)>());
