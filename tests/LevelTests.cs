@@ -347,6 +347,16 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void J27_Revive_OverAPit_RidesOverIt()
+	{
+		ToLevel("--level", "3");
+		DieWaiting();
+		Do("click ConfirmationPanel/YesButton", "wait 4");
+		Assert.False(Hero.IsDead);
+		Assert.DoesNotContain("ConfirmationPanel", Show());
+	}
+
+	[Fact]
 	public void J27_Revive_TooFewGems_OfferDeclinedAsksAgain()
 	{
 		ToLevel();

@@ -25,11 +25,6 @@ namespace PelleVio
         private int cachedGameHealth;
         private LevelScoreInfo cachedLevelScore;
 
-        private static readonly JsonSerializerSettings saveSettings = new JsonSerializerSettings
-        {
-            Error = (sender, args) => args.ErrorContext.Handled = true
-        };
-
         public override void Awake()
         {
             base.Awake();
@@ -136,7 +131,7 @@ namespace PelleVio
 
         private void SaveAccount()
         {
-            ObscuredPrefs.SetString(PrefKey.Pref_Account_Details, account == null ? string.Empty : JsonConvert.SerializeObject(account, saveSettings));
+            ObscuredPrefs.SetString(PrefKey.Pref_Account_Details, account == null ? string.Empty : JsonConvert.SerializeObject(account));
             ObscuredPrefs.Save();
         }
         #endregion
