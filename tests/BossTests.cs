@@ -103,6 +103,10 @@ public class BossTests : LevelPlay
 		Assert.True(Until(() => Hearts() < h, 15f));
 		KillAndWin("VictoryPanel", "Attack1", "Second Charging Attack");
 		Assert.NotNull(GameObject.Find("KnightArmor(Clone)"));
+		var end = Do("show");
+		Assert.Contains("LeaderboardButton [button]", end);
+		Assert.DoesNotContain("StageClearPanel", end);
+		Assert.DoesNotContain("SubscribeToTelderiaPanel", end);
 	}
 
 	[Fact]

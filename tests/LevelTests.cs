@@ -269,20 +269,6 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J26_LastLevel_VictoryPanel()
-	{
-		ToLevel("--level", "10");
-		StabUntil("BossName \"Black Knight\"", 200, true);
-		var boss = GameObject.FindObjectOfType<S_EnemyBoss>();
-		boss.TakeDamage(boss.Health);
-		var end = StabUntil("WinLosePanel", 40, true);
-		Assert.Contains("VictoryPanel", end);
-		Assert.Contains("LeaderboardButton [button]", end);
-		Assert.DoesNotContain("StageClearPanel", end);
-		Assert.DoesNotContain("SubscribeToTelderiaPanel", end);
-	}
-
-	[Fact]
 	public void J26_LastLevelForNonSubscriber_VictoryPanelAndSubscribeOffer()
 	{
 		Start("--msisdn", Inactive, "--level", "5");

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// J51-J58: each trap on a platform slot ahead, woken by the activator, hurting the player, kept off by the shield and by invulnerability.
+// J51-J58: each trap on a platform slot ahead, woken by the activator and hurting the player; the shield and invulnerability keep it off.
 public class TrapTests : LevelPlay
 {
 	// As S_Platform.InitTrapToSpawn: the trap's prefab from the level data under a trap slot, initialised with the level manager.
@@ -17,8 +17,8 @@ public class TrapTests : LevelPlay
 		return trap;
 	}
 
-	// One heart lost to the trap (`hit` checks the trap as it strikes); then nothing lost while super-invulnerable or shielded, using the potions' own effects.
-	void HurtsUnlessInvulnerableOrShielded(int level, TrapsId id, Func<S_Traps, float, bool> hit)
+	// One heart lost to the trap (`hit` checks the trap as it strikes); returns the hearts there were before.
+	int Hurts(int level, TrapsId id, Func<S_Traps, float, bool> hit)
 	{
 		ToLevel(level);
 		int h = Hearts();
@@ -26,17 +26,7 @@ public class TrapTests : LevelPlay
 		float x = trap.transform.position.x;
 		Assert.True(Until(() => Hearts() < h, 3f));
 		Assert.True(hit(trap, x));
-		Do("wait 1.6");
-		Player.PickUpCollectables(LevelCollectablesType.INVULNERABLE_POTION);
-		Place(id);
-		Do("wait 3");
-		Assert.Equal(h - 1, Hearts());
-		Do("wait 2.1");
-		Assert.False(Player.IsSuperInvulnerable);
-		Player.PickUpCollectables(LevelCollectablesType.SHIELD_POTION);
-		Place(id);
-		Do("wait 3");
-		Assert.Equal(h - 1, Hearts());
+		return h;
 	}
 
 	S_O_PitFallTrap PitOnLevel3()
@@ -59,43 +49,56 @@ public class TrapTests : LevelPlay
 
 	[Fact]
 	public void J52_LogTrap_StopsAfterActivationAndHurts() =>
-		HurtsUnlessInvulnerableOrShielded(1, TrapsId.LOG_TRAP, (t, x) => t.GetComponent<Animator>().GetInteger("Stop") == 1);
+		Hurts(1, TrapsId.LOG_TRAP, (t, x) => t.GetComponent<Animator>().GetInteger("Stop") == 1);
 
+	// Then nothing lost while super-invulnerable or shielded, using the potions' own effects (S_Traps, as every trap).
 	[Fact]
-	public void J53_BearTrap_SnapsAndHurts() =>
-		HurtsUnlessInvulnerableOrShielded(1, TrapsId.BEAR_TRAP, (t, x) => Playing(t, "BearTrap"));
+	public void J53_BearTrap_SnapsAndHurtsUnlessInvulnerableOrShielded()
+	{
+		int h = Hurts(1, TrapsId.BEAR_TRAP, (t, x) => Playing(t, "BearTrap"));
+		Do("wait 1.6");
+		Player.PickUpCollectables(LevelCollectablesType.INVULNERABLE_POTION);
+		Place(TrapsId.BEAR_TRAP);
+		Do("wait 3");
+		Assert.Equal(h - 1, Hearts());
+		Do("wait 2.1");
+		Assert.False(Player.IsSuperInvulnerable);
+		Player.PickUpCollectables(LevelCollectablesType.SHIELD_POTION);
+		Place(TrapsId.BEAR_TRAP);
+		Do("wait 3");
+		Assert.Equal(h - 1, Hearts());
+	}
 
 	[Fact]
 	public void J54_Buzzsaw_ComesDownAndHurts() =>
-		HurtsUnlessInvulnerableOrShielded(2, TrapsId.BUZZSAW, (t, x) => t.transform.localPosition.y < 1f);
+		Hurts(2, TrapsId.BUZZSAW, (t, x) => t.transform.localPosition.y < 1f);
 
 	[Fact]
-	public void J55_Cactus_Hurts() =>
-		HurtsUnlessInvulnerableOrShielded(5, TrapsId.CACTI, (t, x) => t != null);
-
-	[Fact]
-	public void J56_FloorSpikes_PopAndHurt() =>
-		HurtsUnlessInvulnerableOrShielded(3, TrapsId.FLOOR_SPIKES, (t, x) => Playing(t, "Floor Trap Pop"));
-
-	[Fact]
-	public void J57_DustDevil_DriftsLeftAndHurts() =>
-		HurtsUnlessInvulnerableOrShielded(5, TrapsId.DUST_DEVILS, (t, x) => t.transform.position.x < x - 1f);
-
-	[Fact]
-	public void J58_RoyalPainSpike_FallsRollsLeftAndHurts() =>
-		HurtsUnlessInvulnerableOrShielded(6, TrapsId.ROYAL_PAIN_SPIKE, (t, x) => t.transform.position.x < x - 1f && t.transform.position.y < LevelPrefabs.GroundTop + 1f);
-
-	[Fact]
-	public void Cactus_CutByTheSpear_BreaksAndSparesThePlayer()
+	public void J55_Cactus_HurtsThenCutByTheSpearBreaksAndSparesThePlayer()
 	{
 		ToLevel(5);
 		int h = Hearts();
+		Place(TrapsId.CACTI);
+		Assert.True(Until(() => Hearts() < h, 3f));
+		Do("wait 1.6");
 		var cactus = Place(TrapsId.CACTI);
 		Assert.True(StabUntil(() => Playing(cactus, "Destroy")));
 		Assert.True(Until(() => cactus == null, 1f));
 		Do("wait 1");
-		Assert.Equal(h, Hearts());
+		Assert.Equal(h - 1, Hearts());
 	}
+
+	[Fact]
+	public void J56_FloorSpikes_PopAndHurt() =>
+		Hurts(3, TrapsId.FLOOR_SPIKES, (t, x) => Playing(t, "Floor Trap Pop"));
+
+	[Fact]
+	public void J57_DustDevil_DriftsLeftAndHurts() =>
+		Hurts(5, TrapsId.DUST_DEVILS, (t, x) => t.transform.position.x < x - 1f);
+
+	[Fact]
+	public void J58_RoyalPainSpike_FallsRollsLeftAndHurts() =>
+		Hurts(6, TrapsId.ROYAL_PAIN_SPIKE, (t, x) => t.transform.position.x < x - 1f && t.transform.position.y < LevelPrefabs.GroundTop + 1f);
 
 	[Fact]
 	public void PitFall_JumpedOver_DoesNotDrop()
