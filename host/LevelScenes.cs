@@ -63,8 +63,7 @@ public static class LevelScenes
 
 	static T Data<T>(Action<T> fill) where T : ScriptableObject
 	{
-		var d = ScriptableObject.CreateInstance<T>();
-		d.name = typeof(T).Name;
+		var d = Build.Data<T>(typeof(T).Name);
 		fill(d);
 		return d;
 	}
@@ -93,14 +92,13 @@ public static class LevelScenes
 
 	static void BuildScene(bool endless)
 	{
-		roots.Clear();
-		var screen = Root("LevelScreenManager");
+		var screen = Build.Root("LevelScreenManager");
 		screen.tag = "ScreenManager";
-		var lmGo = Root(endless ? "EndlessLevelManager" : "LevelManager");
+		var lmGo = Build.Root(endless ? "EndlessLevelManager" : "LevelManager");
 		LevelManagers lm = endless ? lmGo.AddComponent<C_EndlessLevelManager>() : lmGo.AddComponent<C_LevelManager>();
 		Wire(screen.AddComponent<C_LevelScreenManager>(), "gameControllers", new C_GameController[] { lm });
 
-		var rig = Root("HorizontalMovementController");
+		var rig = Build.Root("HorizontalMovementController");
 		var move = Wire(rig.AddComponent<C_HorizontalMovementController>(), "horizontalScrollSpeed", 1f, "horizontalScrollMaxSpeed", 8f);
 		Wire(rig.AddComponent<HorizontalMovement>(), "moveControlInst", move);
 		var hero = Child(rig, "PlayerHero");
@@ -120,8 +118,8 @@ public static class LevelScenes
 		Edge(rig, "EnemyDeactivator", LevelObjectType.ENEMY_DEACTIVATOR, -8.5f, 0f, 0.5f, 12f);
 		Edge(rig, "PlatformDestroyer", LevelObjectType.PLATFORMDESTROYER, -11f, 0f, 0.5f, 12f);
 
-		var score = Wire(Root("LevelScoreManager").AddComponent<S_LevelScoreManager>(), "levelManagerInst", lm, "smallEnemyScore", 100, "mediumEnemyScore", 200, "largeEnemyScore", 300);
-		var touch = Wire(Root("TouchInputController").AddComponent<C_TouchInputController>());
+		var score = Wire(Build.Root("LevelScoreManager").AddComponent<S_LevelScoreManager>(), "levelManagerInst", lm, "smallEnemyScore", 100, "mediumEnemyScore", 200, "largeEnemyScore", 300);
+		var touch = Wire(Build.Root("TouchInputController").AddComponent<C_TouchInputController>());
 		var ui = LevelUI(endless);
 		Wire(lm, "horizontalMoveControlInst", move, "whatIsGroundLayer", (LayerMask)(1 << GroundLayer), "levelScoreManagerInst", score, "levelUIManager", ui,
 			"starsScore", 50, "followCamSpawnPoint", follow.transform, "potionPrefab", LevelPrefabs.Potion, "rainbowPotionPrefab", LevelPrefabs.Rainbow,
@@ -131,17 +129,7 @@ public static class LevelScenes
 			Wire(lm, "activeUserMaxLevel", all, "inactiveUserMaxLevel", all.Take(5).ToArray(), "scoredReqToChangeLevel", 1500f, "maxNumberOfPlatformSetPerInit", 3);
 		else
 			Wire(lm, "activeUserMaxLevel", WhichLevel.LEVEL_10, "inactiveUserMaxLevel", WhichLevel.LEVEL_5, "maxNumberOfPlatformSetPerInit", 3, "preLevel8Boss", LevelPrefabs.PreBoss.GetComponent<S_PreEnemyBoss>());
-		foreach (var r in roots) r.SetActive(true);
-	}
-
-	static readonly List<GameObject> roots = new List<GameObject>();
-
-	// Scene roots are built inactive and switched on together, so their scripts wake with every field set, as after a scene load.
-	static GameObject Root(string name)
-	{
-		var go = Build.Obj(name, null, false);
-		roots.Add(go);
-		return go;
+		Build.Activate();
 	}
 
 	static Button Btn(GameObject parent, string name, UnityEngine.Events.UnityAction a)
@@ -155,7 +143,7 @@ public static class LevelScenes
 
 	static C_LevelUIManager LevelUI(bool endless)
 	{
-		var canvas = Root("LevelUI");
+		var canvas = Build.Root("LevelUI");
 		var ui = canvas.AddComponent<C_LevelUIManager>();
 		Anim(canvas, "Show Boss Warning:1:PlayWarningTextBounceAnim@0.9;Boss Warning Popping:2:IEDelayInBossWarning@0.1,ShowBossHealthProgressBar@2;1|Empty:1;1|Show Boss Indicator:1;2|ComboEmpty:0.5");
 		var top = Panel(canvas, "TopBar", true);

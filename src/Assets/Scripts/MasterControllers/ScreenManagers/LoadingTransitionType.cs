@@ -1,4 +1,4 @@
 public enum LoadingTransitionType
 {
-    FADE_IMAGE
+	FADE_IMAGE
 }
