@@ -74,16 +74,14 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
-        public bool isKinematic { get; set; }
-        public bool simulated { get; set; } = true;
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode) =>
             velocity += force / (mass > 0 ? mass : 1f) * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
 
         internal void Integrate(float dt)
         {
-            if (!simulated || !go.activeInHierarchy) return;
-            if (!isKinematic) velocity += Physics2D.gravity * gravityScale * dt;
+            if (!go.activeInHierarchy) return;
+            velocity += Physics2D.gravity * gravityScale * dt;
             if (velocity != Vector2.zero) transform.position += (Vector3)(velocity * dt);
         }
     }
