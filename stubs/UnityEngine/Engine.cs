@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<Component> comps = new List<Component>();
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
-        internal static readonly List<(Object o, double at)> doomed = new List<(Object, double)>();
+        internal static readonly List<Object> doomed = new List<Object>();
         internal static readonly ConcurrentQueue<Action> posts = new ConcurrentQueue<Action>();
         internal static readonly List<Task> tracked = new List<Task>();
         internal static int deferWake;
@@ -95,7 +95,7 @@ namespace UnityEngine
 
         internal static void Destroy(Object o)
         {
-            if (o != null) doomed.Add((o, Time.now));
+            if (o != null) doomed.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -274,9 +274,9 @@ namespace UnityEngine
 
         static void EndFrame()
         {
-            var due = doomed.Where(d => d.at <= Time.now + 1e-6).ToList();
-            doomed.RemoveAll(d => d.at <= Time.now + 1e-6);
-            foreach (var d in due) DestroyNow(d.o);
+            var due = doomed.ToList();
+            doomed.Clear();
+            foreach (var o in due) DestroyNow(o);
             SceneManager.LoadPending();
             objects.RemoveAll(g => g.destroyed);
             comps.RemoveAll(c => c.destroyed);
