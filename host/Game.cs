@@ -323,6 +323,7 @@ public static class Game
 		var go = Find(name);
 		if (go == null) return;
 		var sb = new StringBuilder(go.name + (go.tag != null && go.tag != "Untagged" ? " (tag " + go.tag + ")" : "") + "\n");
+		sb.Append("  position = ").Append((Vector2)go.transform.position).Append('\n');
 		foreach (var c in go.GetComponents<Component>())
 		{
 			if (c == null || c is Transform && !(c is RectTransform)) continue;

@@ -70,7 +70,9 @@ public class LevelTests : Play
 			Do("tap 0.8 0.5", "wait 0.4");
 			sets.AddRange(GameObject.FindObjectsOfType<S_Platform>().Where(p => !sets.Any(q => ReferenceEquals(p, q))).OrderBy(p => p.transform.position.x));
 		}
-		Assert.Contains("spawnedNumberOfEnemies = 8", Do("inspect LevelManager"));
+		var lm = Do("inspect LevelManager");
+		Assert.Contains("spawnedNumberOfEnemies = 8", lm);
+		Assert.Matches(@"LevelManager\n  position = \(-?\d+\.\d\d, -?\d+\.\d\d\)\n", lm);
 		var names = sets.Select(p => p.name).ToList();
 		Assert.True(names.Count > 5 && names[1] == names[2], string.Join(" ", names));
 		for (int i = 3; i < names.Count; i++) Assert.NotEqual(names[i - 1], names[i]);
