@@ -58,7 +58,7 @@ public static class LevelPrefabs
 		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 0, "Spit:0.5", "speed", 10f);
 		Shot("ChimeraPoison", typeof(S_B_ChimeraPoisonBullet), 0.5f, 0.5f, 1, "Idle:1", "damage", 1);
 		Shot("ChimeraFireBall", typeof(S_B_ChimeraFireBall), 0.7f, 0.7f, -1, null);
-		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 1, null, "bulletSpeed", 8f);
+		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 0, null, "bulletSpeed", 480f);
 		Shot("WormRock", typeof(S_B_DoomWormRock), 0.8f, 0.8f, 0, null, "rockSpeed", 8f);
 		Shot("KnightSword", typeof(S_B_BlackKnight_Sword), 0.3f, 1.2f, 0, null, "shotDamage", 1);
 		Prefab("KnightArmor");

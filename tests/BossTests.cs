@@ -57,7 +57,7 @@ public class BossTests : LevelPlay
 	[Fact]
 	public void J47_WinterWitch_IceSpikesFallThenDeathWinsLevel4()
 	{
-		ToBoss(4, "Winter Witch");
+		ToBoss(4, "Winter Witch", "5");
 		int last = Hearts();
 		bool spiked = false;
 		Assert.True(Until(() =>
@@ -66,6 +66,7 @@ public class BossTests : LevelPlay
 			last = Hearts();
 			return spiked;
 		}, 60f), "no falling ice spike took a heart");
+		Assert.All(GameObject.FindObjectsOfType<S_B_WinterWitchIceSpike>(), s => Assert.InRange(s.GetComponent<Rigidbody2D>().velocity.magnitude, 7.9f, 8.1f));
 		Player.SetPlayerImmunity(true);
 		KillAndWin("StageClearPanel", "Attack1", "Attack2", "Attack3");
 	}

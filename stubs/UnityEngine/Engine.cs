@@ -76,6 +76,7 @@ namespace UnityEngine
             {
                 if (c.destroyed) continue;
                 if (c is Collider2D col && !col.Live) Physics2D.Forget(col);
+                if (c is Rigidbody2D rb && !g.activeInHierarchy) rb.velocity = Vector2.zero;
                 if (!c.awoken && g.activeInHierarchy)
                 {
                     c.awoken = true;
