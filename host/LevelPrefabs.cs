@@ -14,6 +14,7 @@ public class LevelClip : MonoBehaviour
 	void ShowTarget() { target.SetActive(true); }
 	void HideTarget() { target.SetActive(false); }
 	void BackToIdle() { GetComponent<Animator>().Play("Idle"); }
+	void BackToIdleOnReturn() { if (GetComponent<Animator>().GetInteger("Return") == 1) BackToIdle(); else Invoke("BackToIdleOnReturn", 0.1f); }
 	void Loop() { GetComponent<Animator>().Play(loopState, 0, 0f); }
 }
 
@@ -231,7 +232,7 @@ public static class LevelPrefabs
 				return new object[] { "iceSpikeBulletPrefab", P("WitchIceSpike"), "iceSpikes", spikes, "thisCapsuleCollider2D", spikes.GetComponents<CapsuleCollider2D>(), "delayBeforeFirstAttack", 1f };
 			});
 		Boss(WhichLevel.LEVEL_6, "DoomWorm", "Doom Worm", typeof(S_EBoss_DoomWorm), 30,
-			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8,BackToIdle@1.01;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
+			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8,BackToIdleOnReturn@1.01;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
 			b =>
 			{
 				var shadow = Child(b, "shadow", 0, 0, false);
