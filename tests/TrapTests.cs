@@ -76,10 +76,7 @@ public class TrapTests : LevelPlay
 	[Fact]
 	public void J55_Cactus_HurtsThenCutByTheSpearBreaksAndSparesThePlayer()
 	{
-		ToLevel(5);
-		int h = Hearts();
-		Place(TrapsId.CACTI);
-		Assert.True(Until(() => Hearts() < h, 3f));
+		int h = Hurts(5, TrapsId.CACTI, (t, x) => t != null);
 		Do("wait 1.6");
 		var cactus = Place(TrapsId.CACTI);
 		Assert.True(StabUntil(() => Playing(cactus, "Destroy")));
