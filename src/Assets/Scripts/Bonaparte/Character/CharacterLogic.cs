@@ -258,7 +258,7 @@ public class CharacterLogic : S_Player
     {
         isShielded = true;
         shieldHitsLeft = levelManagerInst.GetShieldWithstandHit();
-        SetActiveEffect(shieldEffect, true);
+        shieldEffect.SetActive(true);
     }
 
     public override void OnDeactivateShield()
@@ -266,7 +266,7 @@ public class CharacterLogic : S_Player
         if (--shieldHitsLeft > 0)
             return;
         isShielded = false;
-        SetActiveEffect(shieldEffect, false);
+        shieldEffect.SetActive(false);
     }
 
     public override void OnExpandSpearRange()
@@ -283,13 +283,13 @@ public class CharacterLogic : S_Player
 
     public override void OnSuperInvulnerable()
     {
-        SetActiveEffect(invulnerableEffect, true);
+        invulnerableEffect.SetActive(true);
         PlayChargeAnim();
     }
 
     public override void OnEndSuperInvulnerable()
     {
-        SetActiveEffect(invulnerableEffect, false);
+        invulnerableEffect.SetActive(false);
         if (!IsDead && !isAutoMoving)
             PlayGallopAnim();
     }
@@ -390,11 +390,6 @@ public class CharacterLogic : S_Player
     {
         spear.gameObject.SetActive(_value);
         expandedSpear.gameObject.SetActive(_value);
-    }
-
-    private void SetActiveEffect(GameObject _effect, bool _value)
-    {
-        _effect.SetActive(_value);
     }
     #endregion
 
