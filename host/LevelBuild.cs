@@ -8,7 +8,7 @@ using UnityEngine.UI;
 // Level prefab kit: builds prefab objects and fills their unset serialized references the way a designer wires them in the editor.
 public static class LevelBuild
 {
-	public const int GroundLayer = 8, PlayerLayer = 9, EnemyLayer = 10, TrapLayer = 12;
+	public const int GroundLayer = 8, PlayerLayer = 9, EnemyLayer = 10, TrapLayer = 12, EnemyShotLayer = 13;
 	public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
 	public static GameObject Prefab(string name, int layer = 0)

@@ -59,7 +59,8 @@ public static class LevelPrefabs
 		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 0, "Spit:0.5", "speed", 10f);
 		Shot("ChimeraPoison", typeof(S_B_ChimeraPoisonBullet), 0.5f, 0.5f, 1, "Idle:1", "damage", 1);
 		Shot("ChimeraFireBall", typeof(S_B_ChimeraFireBall), 0.7f, 0.7f, -1, null);
-		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 0, null, "bulletSpeed", 480f);
+		Shot("WitchIceSpike", typeof(S_B_WinterWitchIceSpike), 0.4f, 1.2f, 0, null, "bulletSpeed", 480f).layer = EnemyShotLayer;
+		Physics2D.IgnoreLayerCollision(EnemyShotLayer, EnemyLayer);
 		Shot("WormRock", typeof(S_B_DoomWormRock), 0.8f, 0.8f, 0, null, "rockSpeed", 8f);
 		Shot("KnightSword", typeof(S_B_BlackKnight_Sword), 0.3f, 1.2f, 0, null, "shotDamage", 1);
 		Prefab("KnightArmor");
@@ -231,6 +232,7 @@ public static class LevelPrefabs
 				Anim(spikes, "IceSpikesShaking:1;IceSpikesShootUp:0.5;IceSpikesDefault:0.1");
 				return new object[] { "iceSpikeBulletPrefab", P("WitchIceSpike"), "iceSpikes", spikes, "thisCapsuleCollider2D", spikes.GetComponents<CapsuleCollider2D>(), "delayBeforeFirstAttack", 1f };
 			});
+		witch.layer = EnemyLayer;
 		Boss(WhichLevel.LEVEL_6, "DoomWorm", "Doom Worm", typeof(S_EBoss_DoomWorm), 30,
 			"Attack1:1.5:ActivateCamShake@0.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack2:1.5:SetCanBeStunned@0.2,ShootRock@0.6,DisableCanBeStun@1.3,LaunchNextAttack@1.5,BackToIdle@1.51;Attack3:1:GetGroundPosition@0.3,RiseUp@0.8,BackToIdleOnReturn@1.01;Dizzy:1:DisableCanBeStun@0;Death:1.5:RunToWinGame@1.5",
 			b =>

@@ -66,6 +66,7 @@ public class BossTests : LevelPlay
 			last = Hearts();
 			return spiked;
 		}, 60f), "no falling ice spike took a heart");
+		Assert.Equal(30, boss.Health);
 		Assert.All(GameObject.FindObjectsOfType<S_B_WinterWitchIceSpike>(), s => Assert.InRange(s.GetComponent<Rigidbody2D>().velocity.magnitude, 7.9f, 8.1f));
 		Player.SetPlayerImmunity(true);
 		KillAndWin("StageClearPanel", "Attack1", "Attack2", "Attack3");

@@ -90,6 +90,14 @@ namespace UnityEngine
     {
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        // The layer collision matrix of the project's physics settings: two such layers make no contact.
+        public static void IgnoreLayerCollision(int layer1, int layer2)
+        {
+            ignoredLayers.Add((layer1, layer2));
+            ignoredLayers.Add((layer2, layer1));
+        }
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = -1) =>
             Query(point, new Vector2(radius, radius), true, layerMask).FirstOrDefault();
@@ -124,6 +132,7 @@ namespace UnityEngine
                     if (Math.Abs(cs[i].x - cs[j].x) > hs[i].x + hs[j].x || Math.Abs(cs[i].y - cs[j].y) > hs[i].y + hs[j].y) continue;
                     Collider2D a = cols[i], b = cols[j];
                     if (ReferenceEquals(a.gameObject, b.gameObject) || (object)bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) continue;
+                    if (ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     if (Collider2D.Test(cs[i], hs[i], a.IsCircle, cs[j], hs[j], b.IsCircle)) now[(a, b)] = a.isTrigger || b.isTrigger;
                 }
             var old = contacts;
