@@ -141,7 +141,7 @@ public static class LevelBuild
 		if (typeof(Collider2D).IsAssignableFrom(t))
 		{
 			foreach (var k in root.GetComponents<Component>()) if (t.IsInstanceOfType(k) && used.Add(k)) return k;
-			var col = (Collider2D)Comp(root, t);
+			var col = (Collider2D)Comp(root, t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
 			col.isTrigger = true;
 			if (col is BoxCollider2D b) b.size = new Vector2(1f, 1f);
 			used.Add(col);

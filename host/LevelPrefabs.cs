@@ -55,7 +55,7 @@ public static class LevelPrefabs
 		Shot("SandBomb", typeof(S_B_BombThrowerBullet), 0.5f, 0.5f, 1, "Idle:1", "explosionFlame", flame);
 		Shot("StalkerBomb", typeof(S_O_ShadowStalkerBullet1), 0.5f, 0.5f, 1, "BombExplode:0.5:DestroyObject@0.5", "damage", 1);
 		Shot("StalkerArrow", typeof(S_B_ShadowStalkerBullet2), 0.8f, 0.2f, 0, null);
-		Shot("SplitFlamingSlime", typeof(S_O_SplitedFlamingSlime), 0.5f, 0.5f, 1, null, "damage", 1);
+		Shot("SplitFlamingSlime", typeof(S_O_SplittedFlamingSlime), 0.5f, 0.5f, 1, null, "damage", 1);
 		Shot("SpiderWeb", typeof(S_O_GiantSpiderWeb), 1.2f, 0.8f, 0, "Spit:0.5", "speed", 10f);
 		Shot("ChimeraPoison", typeof(S_B_ChimeraPoisonBullet), 0.5f, 0.5f, 1, "Idle:1", "damage", 1);
 		Shot("ChimeraFireBall", typeof(S_B_ChimeraFireBall), 0.7f, 0.7f, -1, null);

@@ -269,12 +269,12 @@ public class C_EndlessLevelManager : LevelManagers
 
             EnemyBossInfo bossInfo = Singleton<G_StaticDatas>.Instance.GetBossInfo(thisLevelInfo.level);
 
-            Vector3 spawnPos = mainCamera.ViewportToWorldPoint(new Vector2(bossInfo.viewportSpawnPointX, bossInfo.viewportSpawnPointY));
-
             if (Singleton<G_StaticDatas>.Instance.GetBossInfo(thisLevelInfo.level) == null)
             {
                 return;
             }
+
+            Vector3 spawnPos = mainCamera.ViewportToWorldPoint(new Vector2(bossInfo.viewportSpawnPointX, bossInfo.viewportSpawnPointY));
 
             StartCoroutine(AudioManager.Instance.BossHere());
             levelUIManager.InitBossInfo(bossInfo.health, bossInfo.bossName, bossInfo.bossIcon);
@@ -425,7 +425,7 @@ public class C_EndlessLevelManager : LevelManagers
 
 				if (currentEnemy == null)
 				{
-					return;
+					continue;
 				}
 
 				GameObject enemyObj = Instantiate(currentEnemy.enemyPrefab, _enemySpawnList[i].enemySpawnLocation.position, Quaternion.identity);
@@ -486,7 +486,7 @@ public class C_EndlessLevelManager : LevelManagers
 
 	private void IncreaseScoreReqToChangeLevel()
 	{
-		float persentageIncrease = currentScoreToChangeLevel / scoreIncrementPerChange;
+		float persentageIncrease = currentScoreToChangeLevel * scoreIncrementPerChange / 100f;
 
 		currentScoreToChangeLevel += persentageIncrease + levelScoreManagerInst.GetCurrentScore();
 	}

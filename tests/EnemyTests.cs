@@ -107,7 +107,7 @@ public class EnemyTests : LevelPlay
 		var slime = Spawn<S_E_FireSlime>(EnemiesId.FIRE_SLIME);
 		Assert.True(StabUntil(() => slime.IsDead));
 		Assert.Equal(s + 200, Score());
-		Assert.Equal(2, Object.FindObjectsOfType<S_O_SplitedFlamingSlime>().Length);
+		Assert.Equal(2, Object.FindObjectsOfType<S_O_SplittedFlamingSlime>().Length);
 		Assert.True(Until(() => Hearts() < h, 2f));
 	}
 
@@ -238,6 +238,17 @@ public class EnemyTests : LevelPlay
 		Assert.True(StabUntil(() => Playing(skeleton, "SpearmanBreak")));
 		Assert.True(Until(() => skeleton == null, 4f));
 		Assert.Equal(s + 200, Score());
+	}
+
+	[Fact]
+	public void J43_SkeletonSpearman_BrokenSkeletonsOrbFloatsUp()
+	{
+		ToLevel(4);
+		Do("wait 1.6");
+		var skeleton = Spawn<S_E_SkeletonSpearman>(EnemiesId.SKELETON_SPEARMAN);
+		Assert.True(StabUntil(() => Playing(skeleton, "SpearmanBreak")));
+		float y = skeleton.transform.position.y;
+		Assert.True(Until(() => skeleton.transform.position.y > y + 2f, 2f), "the orb does not float up");
 	}
 
 	[Fact]

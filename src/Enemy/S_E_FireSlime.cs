@@ -32,10 +32,10 @@ public class S_E_FireSlime : S_Enemy
 
         splitPressure = Random.Range(splitPressure * minMultiplier, splitPressure * maxMultiplier);
 
-        splitChunk.AddForce(Vector2.up * splitPressure, ForceMode2D.Force);
+        splitChunk.AddForce(Vector2.up * splitPressure, ForceMode2D.Impulse);
         splitChunk.velocity = splitChunk.velocity * splitSpeedIncrement;
 
-        splitChunk.AddForce(Vector2.right * splitPressure, ForceMode2D.Force);
+        splitChunk.AddForce(Vector2.right * splitPressure, ForceMode2D.Impulse);
     }
 
     protected override void OnActivateEnemy()

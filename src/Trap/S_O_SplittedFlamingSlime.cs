@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [RequireComponent(typeof(Rigidbody2D))]
-public class S_O_SplitedFlamingSlime : S_Traps
+public class S_O_SplittedFlamingSlime : S_Traps
 {
     [SerializeField]
     private GameObject flyingChunk;

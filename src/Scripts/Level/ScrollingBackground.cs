@@ -76,7 +76,7 @@ public class ScrollingBackground : MonoBehaviour
 
     private void MoveBackground()
     {
-        movement = new Vector3(levelBgInst.horizontalMoveControllerInst.GetHorizontalScrollSpeed() * levelBgInst.horizontalMoveControllerInst.GetHorizontalScrollMaxSpeed() * -1.0f, transform.position.y, 0);
+        movement = new Vector3(levelBgInst.horizontalMoveControllerInst.GetHorizontalScrollSpeed() * levelBgInst.horizontalMoveControllerInst.GetHorizontalScrollMaxSpeed() * -1.0f, 0, 0);
 
         movement *= Time.deltaTime;
         transform.Translate(movement);

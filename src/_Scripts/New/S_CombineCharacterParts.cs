@@ -49,7 +49,7 @@ public class S_CombineCharacterParts : MonoBehaviour
 
     void SetActiveWeaponGlowEffect(bool _value)
     {
-        if (currentWeaponModel.glowEffect != null)
+        if (currentWeaponModel != null && currentWeaponModel.glowEffect != null)
         {
             currentWeaponModel.glowEffect.SetActive(_value);
         }

@@ -251,7 +251,7 @@ public class S_EBoss_WinterWitch : S_EnemyBoss
             {
                 // reposition
                 iceBulletsPool[i].transform.position = _spawnPos;
-                iceBulletsPool[i].transform.rotation = Quaternion.Euler(iceBulletsPool[i].transform.rotation.x, iceBulletsPool[i].transform.rotation.y, _zRotation);
+                iceBulletsPool[i].transform.rotation = Quaternion.Euler(iceBulletsPool[i].transform.eulerAngles.x, iceBulletsPool[i].transform.eulerAngles.y, _zRotation);
                 Vector3 locPos = iceBulletsPool[i].transform.localPosition;
                 locPos.z = bulletZLocalPos;
                 iceBulletsPool[i].transform.localPosition = locPos;
@@ -260,6 +260,7 @@ public class S_EBoss_WinterWitch : S_EnemyBoss
                 return;
             }
         InstantiateBulletInPool();
+        SpawnBulletsFromPool(_spawnPos, _zRotation);
     }
 
     void InitBulletPool()

@@ -9,7 +9,7 @@ public class SecureInt
 {
 	#region Private
 
-	int value;
+	long value;
 	int a, b, c;
 	int displayValue;
 
@@ -21,7 +21,7 @@ public class SecureInt
 	{
 		get
 		{
-			return (value - a - b) / c;
+			return (int)((value - a - b) / c);
 		}
 	}
 
@@ -31,13 +31,13 @@ public class SecureInt
 		System.Random rand = new System.Random(a);
 		b = rand.Next(1, 1000);
 		c = a - b;
-		value = _value * c + a + b;
+		value = (long)_value * c + a + b;
 		displayValue = _value;
 	}
 
 	public void Add ( int _increment )
 	{
-		value = (Value + _increment) * c + a + b;
+		value = (long)(Value + _increment) * c + a + b;
 		displayValue = Value;
 	}
 

@@ -250,7 +250,10 @@ public class S_EBoss_Dreadnaught : S_EnemyBoss
         dreadOrb.gameObject.SetActive(true);
 
         if (!initializedAttack3)
+        {
             dreadOrb.InitializeOrb(this);
+            initializedAttack3 = true;
+        }
         
         dreadOrb.ActivateOrbMovement();
     }

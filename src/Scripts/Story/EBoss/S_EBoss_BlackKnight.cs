@@ -307,7 +307,7 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
         while (transform.position.y != initialLocation.y)
         {
             transform.position = Vector3.MoveTowards(transform.position,
-                new Vector3(transform.position.x, initialLocation.y),
+                new Vector3(transform.position.x, initialLocation.y, transform.position.z),
                 Time.deltaTime);
 
             yield return null;

@@ -51,7 +51,7 @@ public class S_E_SkeletonSpearman : S_Enemy
     }
     private Vector3 FloatingDestination()
     {
-        return new Vector3(UnityEngine.Random.Range(minOffset_x, maxOffset_x), transform.position.y + UnityEngine.Random.Range(minOffset_y, maxOffset_y));
+        return new Vector3(UnityEngine.Random.Range(minOffset_x, maxOffset_x), UnityEngine.Random.Range(minOffset_y, maxOffset_y));
     }
 
     private Vector3 RespawnLocation()

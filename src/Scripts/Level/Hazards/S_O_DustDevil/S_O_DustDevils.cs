@@ -41,6 +41,7 @@ public class S_O_DustDevils : S_Traps
         base.Awake();
         thisRigidbody2D = GetComponent<Rigidbody2D>();
         RandomGravityScale();
+        movement = transform.position;
     }
 
     protected override void UponActivationUpdateCall()
@@ -50,7 +51,7 @@ public class S_O_DustDevils : S_Traps
 
         if(transform.position.x <= Camera.main.ViewportToWorldPoint(new Vector3(maxDistance, 0.1f)).x)
         {
-            thisRigidbody2D.gravityScale -= 1;
+            thisRigidbody2D.gravityScale -= gravityScale;
             thisRigidbody2D.velocity = new Vector2(leftPower * Time.deltaTime, upPower * Time.deltaTime);
         }
     }

@@ -206,6 +206,7 @@ public class AudioManager : Singleton<AudioManager>
             {
                 if (!sfx_source[i].isPlaying)
                 {
+                    sfx_source[i].pitch = 1f;
                     sfx_source[i].clip = _sfx;
                     sfx_source[i].Play();
                     break;
@@ -248,6 +249,7 @@ public class AudioManager : Singleton<AudioManager>
             {
                 if (!sfx_source[i].isPlaying)
                 {
+                    sfx_source[i].pitch = 1f;
                     sfx_source[i].clip = audioSFXDict[_sfxType];
                     sfx_source[i].Play();
                     break;
@@ -277,9 +279,9 @@ public class AudioManager : Singleton<AudioManager>
 
         for (int i = 0; i < sfx_source.Length; i++)
         {
-            sfx_source[i].pitch = randomPitch;
             if (!sfx_source[i].isPlaying)
             {
+                sfx_source[i].pitch = randomPitch;
                 sfx_source[i].clip = clips[randomIndex];
                 sfx_source[i].Play();
                 break;
@@ -305,6 +307,7 @@ public class AudioManager : Singleton<AudioManager>
             _temp += 1;
             if (_temp == _clips.Length)
                 _temp = 0;
+            temp_ = _temp;
         }
 
         for (int i = 0; i < sfx_source.Length; i++)

@@ -142,13 +142,11 @@ public class C_LevelManager : LevelManagers {
         currentSpawnRate = enemiesToSpawnInPlatformSet;
         levelUIManager.InitProgressBar(spawnedNumberOfEnemies, thisLevelInfo.maxEnemyCountInLevel);
 
-        if(thisLevelInfo.levelBackground == null) 
+        if(thisLevelInfo.levelBackground != null) 
         {
-            return;
+            //Level background always spawned first
+            SpawnLevelBG(thisLevelInfo.levelBackground);
         }
-
-        //Level background always spawned first
-        SpawnLevelBG(thisLevelInfo.levelBackground);
 
         //Init new logs for this level
         MelrevexLogManager.Instance.InitNewScoreLog(thisLevelInfo.level);
@@ -172,7 +170,7 @@ public class C_LevelManager : LevelManagers {
         if(StopPlatformSpawn()) 
         {
             //Spawn End platform
-            if(thisLevelInfo.endingPlatform != null) 
+            if(thisLevelInfo.endingPlatform != null && !spawnedEndTile) 
             {
                 S_FinalPlatform endPlatform = Instantiate(thisLevelInfo.endingPlatform, currentPlatform.GetPlatformAttachPoint.position, Quaternion.identity).GetComponent<S_FinalPlatform>();
                 endPlatform.InitializeFinalPlatform(this);

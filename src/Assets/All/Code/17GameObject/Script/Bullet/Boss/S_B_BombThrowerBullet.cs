@@ -143,6 +143,10 @@ public class S_B_BombThrowerBullet : S_Bullet
         {
             StartFlameWave();
         }
+        else
+        {
+            Destroy(gameObject);
+        }
     }
 
     //Delay Bomb destroyment to give a time to left flames...

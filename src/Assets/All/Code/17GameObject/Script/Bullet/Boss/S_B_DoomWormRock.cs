@@ -107,7 +107,7 @@ public class S_B_DoomWormRock : S_Bullet
     private IEnumerator IEDecayBullet()
     {
         yield return new WaitForSeconds(bulletLifetime);
-        DeactivateRock();
+        if (moveToPlayer) DeactivateRock();
     }
     #endregion
 

@@ -52,7 +52,7 @@ public class S_B_DragonFireBallBullet : S_Bullet
         {
             if (_return)
             {
-                transform.position = Vector3.MoveTowards(transform.position, thisDragonInst.GetFireBallSpawnPoint().position, fireBallSpeed / 20f);
+                transform.position = Vector3.MoveTowards(transform.position, thisDragonInst.GetFireBallSpawnPoint().position, fireBallSpeed * 3f * Time.deltaTime);
                 if (transform.position.x >= thisDragonInst.GetFireBallSpawnPoint().position.x)
                 {
                     thisDragonInst.TakeDamage(thisDragonInst.Health);
@@ -66,7 +66,7 @@ public class S_B_DragonFireBallBullet : S_Bullet
         {
             if (_return)
             {
-                transform.position = Vector3.MoveTowards(transform.position, initialPos + new Vector3(bulletMoveMultiplier * 5, bulletMoveMultiplier), fireBallSpeed/20f);
+                transform.position = Vector3.MoveTowards(transform.position, initialPos + new Vector3(bulletMoveMultiplier * 5, bulletMoveMultiplier), fireBallSpeed * 3f * Time.deltaTime);
             }
         }
     }
