@@ -96,10 +96,10 @@ public static class LevelScenes
 		screen.tag = "ScreenManager";
 		var lmGo = Build.Root(endless ? "EndlessLevelManager" : "LevelManager");
 		LevelManagers lm = endless ? lmGo.AddComponent<C_EndlessLevelManager>() : lmGo.AddComponent<C_LevelManager>();
-		Wire(screen.AddComponent<C_LevelScreenManager>(), "gameControllers", new C_GameController[] { lm });
 
 		var rig = Build.Root("HorizontalMovementController");
 		var move = Wire(rig.AddComponent<C_HorizontalMovementController>(), "horizontalScrollSpeed", 1f, "horizontalScrollMaxSpeed", 8f);
+		Wire(screen.AddComponent<C_LevelScreenManager>(), "gameControllers", new C_GameController[] { move, lm });
 		Wire(rig.AddComponent<HorizontalMovement>(), "moveControlInst", move);
 		var hero = Child(rig, "PlayerHero");
 		var camGo = Child(rig, "Main Camera");

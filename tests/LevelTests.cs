@@ -76,6 +76,7 @@ public class LevelTests : Play
 		var names = sets.Select(p => p.name).ToList();
 		Assert.True(names.Count > 5 && names[1] == names[2], string.Join(" ", names));
 		for (int i = 3; i < names.Count; i++) Assert.NotEqual(names[i - 1], names[i]);
+		Assert.Equal(1, Count(Do("wait 6", "show"), "EndPlatform(Clone)"));
 	}
 
 	[Fact]
@@ -262,6 +263,7 @@ public class LevelTests : Play
 		Assert.Contains("PlayerModel anim=Victory", clear);
 		int score = Score, health = Hero.Health;
 		Assert.Contains("currentScoreTxt \"" + score + "\"", clear);
+		Assert.DoesNotContain("PausePanel", Do("key Escape", "show"));
 		Do("click NextLevelButton", "wait 4");
 		var next = Show();
 		Assert.Contains("BG_L2(Clone)", next);
@@ -434,8 +436,9 @@ public class LevelTests : Play
 		Assert.True(rig.position.x > x + 7f);
 		Do("click PauseButton", "click RestartButton");
 		Assert.Contains("ConfirmationContent \"All progress will be lost. Are you sure you want to restart?\"", Show());
-		Do("click ConfirmationPanel/NoButton");
-		Assert.Contains("PausePanel", Show());
+		var back = Do("click ConfirmationPanel/NoButton", "show");
+		Assert.Contains("PausePanel", back);
+		Assert.DoesNotContain("ConfirmationPanel", back);
 		Do("wait 1", "click RestartButton", "click ConfirmationPanel/YesButton", "wait 4");
 		Assert.Contains("Scene: Game Scene (time scale 1)", Show());
 		Assert.InRange(Score, 0, 150);

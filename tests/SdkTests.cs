@@ -132,6 +132,10 @@ public class SdkTests : Play, IDisposable
 		Assert.Equal(code, err.error_code);
 		if (message != null) Assert.Contains(message, Log);
 		else Assert.DoesNotContain("No Connection", Log);
+		int fails = 0;
+		new GameObject("Probe").AddComponent<ProbeAPI>().Send<GameInfoJSON>(null, null, e => fails++);
+		Do("wait 0.2");
+		Assert.Equal(1, fails);
 	}
 	#endregion
 
@@ -253,6 +257,15 @@ public class SdkTests : Play, IDisposable
 		Assert.Equal("xlgamehero2", LANRAREX_Utility.AlphaNumericRegexToLowerInvariant("XL Game-Hero #2!"));
 		using var r = new StreamReader(LANRAREX_Utility.GenerateStreamFromString("-----BEGIN-----\nKéy\n"));
 		Assert.Equal("-----BEGIN-----\nKéy\n", r.ReadToEnd());
+	}
+
+	[Fact]
+	public void J63_DownloadImage_LuckyChestPrizeShownWhenItsImageFails()
+	{
+		Start("--msisdn", "60123456789");
+		Do("click TapToStartButton", "wait 4", "click LuckyChestButton");
+		FakeServer("{\"status\":\"200\",\"data\":{\"prize\":\"1\",\"image\":\"http://knight-clash.invalid/prize_1.png\",\"gem_balance\":\"255\",\"prizeName\":\"5 Gems\"}}");
+		Assert.Contains("PrizeNameText \"5 Gems\"", Do("click Chest1Button", "wait 1", "show"));
 	}
 	#endregion
 

@@ -275,6 +275,18 @@ public class ShellTests : Play
 	}
 
 	[Fact]
+	public void J9_TelcoLoginOnWifi_RetryOnDataLogsInWithoutSubscribing()
+	{
+		Start("--network", "wifi");
+		Assert.Contains("[Messager] Subscribe: Please turn off wifi", Do("click ExistingYesButton"));
+		EngineHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		Game.Server.Msisdn = Subscriber;
+		var retry = Do("click YesButton", "wait 1");
+		Assert.Contains("[login_telco]", retry);
+		Assert.DoesNotContain("subscribe_telco", retry);
+	}
+
+	[Fact]
 	public void J9_TelcoLoginFromMenu_SubscriberNumberLogsIn()
 	{
 		ToMenuAsNewPlayer();

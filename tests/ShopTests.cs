@@ -101,6 +101,16 @@ public class ShopTests : Play
 	}
 
 	[Fact]
+	public void J19_PotionNotInTheAccount_OfferedAtItsFirstLevel()
+	{
+		Start("--msisdn", "60123456789");
+		Do("click TapToStartButton", "wait 4");
+		PelleVio.AccountManager.Instance.GetAccount().account_item.RemoveAll(i => i.id == 14);
+		Do("click ShopButton", "wait 4", "click PotionTab");
+		Assert.Contains("Rainbow Potion for 15 gems?", Do("click BuyButton#4"));
+	}
+
+	[Fact]
 	public void J20_BuyGems_UnpaidThenPaid()
 	{
 		ToShopAsSubscriber("GemPlusButton");

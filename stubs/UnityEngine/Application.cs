@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         public static string version { get { return EngineHost.AppVersion; } }
         public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
+        public static bool isEditor { get { return false; } }
 
         public static void OpenURL(string url)
         {

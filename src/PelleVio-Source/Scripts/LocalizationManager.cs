@@ -222,7 +222,7 @@ namespace PelleVio
 
         void OnApplicationQuit()
         {
-            if (localizedText == null)
+            if (localizedText == null || !Application.isEditor)
             {
                 return;
             }
@@ -290,6 +290,11 @@ namespace PelleVio
             {
                 interfaceAry.Add(listener);
             }
+        }
+
+        public void RemoveLanguageChangeInterface(LocalizationChangeListener listener)
+        {
+            interfaceAry.Remove(listener);
         }
 
         public void RefreshLanguage()

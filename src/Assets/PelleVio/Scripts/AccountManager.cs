@@ -73,6 +73,11 @@ namespace PelleVio
             try
             {
                 account = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<AccountDetails>(json);
+                if (account != null)
+                {
+                    // Saved as the seconds that were left; counted again on this session's clock.
+                    account.login_gem_timer += Time.realtimeSinceStartup;
+                }
             }
             catch (JsonException e)
             {
@@ -131,7 +136,14 @@ namespace PelleVio
 
         private void SaveAccount()
         {
-            ObscuredPrefs.SetString(PrefKey.Pref_Account_Details, account == null ? string.Empty : JsonConvert.SerializeObject(account));
+            string json = string.Empty;
+            if (account != null)
+            {
+                account.login_gem_timer -= Time.realtimeSinceStartup;
+                json = JsonConvert.SerializeObject(account);
+                account.login_gem_timer += Time.realtimeSinceStartup;
+            }
+            ObscuredPrefs.SetString(PrefKey.Pref_Account_Details, json);
             ObscuredPrefs.Save();
         }
         #endregion

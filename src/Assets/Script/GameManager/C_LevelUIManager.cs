@@ -278,7 +278,7 @@ public class C_LevelUIManager : MonoBehaviour
         bossIcon.sprite = _bossIcon;
         barFill.fillAmount = 1;
         displayedBossHealthValue = barFill.fillAmount;
-        currentSliderValue = barFill.fillAmount;
+        currentBossHealthValue = barFill.fillAmount;
     }
 
     public void SetActiveBossInfo(bool _isActive)
@@ -367,8 +367,8 @@ public class C_LevelUIManager : MonoBehaviour
 
     public void OpenVictoryPanel()
     {
-        currentPanel = CurrentPanelState.VICTORY;
         CloseAllPanel();
+        currentPanel = CurrentPanelState.VICTORY;
         winLosePanel.SetActive(true);
         victoryPanel.SetActive(true);
         RelocatePlayerCharacterModelPos(victoryPanelCharacterPos, CharacterModelAnimationType.VICTORY);
@@ -376,8 +376,8 @@ public class C_LevelUIManager : MonoBehaviour
 
     public void OpenLoseGamePanel()
     {
-        currentPanel = CurrentPanelState.LOSE;
         CloseAllPanel();
+        currentPanel = CurrentPanelState.LOSE;
         winLosePanel.SetActive(true);
         losePanel.SetActive(true);
         var account = AccountManager.Instance.GetAccount();
@@ -394,8 +394,8 @@ public class C_LevelUIManager : MonoBehaviour
 
     public void OpenStageClearPanel()
     {
-        currentPanel = CurrentPanelState.STAGE_CLEAR;
         CloseAllPanel();
+        currentPanel = CurrentPanelState.STAGE_CLEAR;
         winLosePanel.SetActive(true);
         winPanel.SetActive(true);
         RelocatePlayerCharacterModelPos(winPanelCharacterPos, CharacterModelAnimationType.VICTORY);
@@ -441,6 +441,11 @@ public class C_LevelUIManager : MonoBehaviour
                 delegate (API_Error error)
                 {
                     LoadingPanel.Loading = false;
+                    if (error.error_code != "341")
+                    {
+                        Messager.ShowMessage("Revive", GameInfoManager.GetMessage(error.error_code, error.error_message));
+                        return;
+                    }
                     InsufficientGemError();
                 });
             }
@@ -496,12 +501,15 @@ public class C_LevelUIManager : MonoBehaviour
     {
         if (_openConfirmation)
         {
+            CurrentPanelState previousPanel = currentPanel;
             OpenConfirmationPanel("Restart", "All progress will be lost. Are you sure you want to restart?", () =>
            {
                levelManagerInst.RetryFunction();
            },
             () =>
             {
+                confirmationPanel.SetActive(false);
+                currentPanel = previousPanel;
                 BackToPreviousPanel();
             });
             currentPanel = CurrentPanelState.OTHERS;

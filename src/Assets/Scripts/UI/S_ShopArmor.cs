@@ -59,6 +59,12 @@ public class S_ShopArmor : MonoBehaviour {
                 }
                 RefreshUI();
             }, (API_Error error) => {
+                if (error.error_code != "341")
+                {
+                    LoadingPanel.Loading = false;
+                    Messager.ShowMessage("Fail", GameInfoManager.GetMessage(error.error_code, error.error_message));
+                    return;
+                }
                 Messager.ShowMessage("Fail", "Insufficient gem, purchase more?", () => {
                     if(_onFailPurchaseMoreGem != null)
                     {
@@ -78,7 +84,7 @@ public class S_ShopArmor : MonoBehaviour {
         itemName.text = thisItem.name;
         itemDesc.text = thisItem.description;
         itemCost.text = thisItem.gem_cost + " Gems";
-        if(Singleton<AccountManager>.Instance.GetAccount().account_item.Where(x => x.id == thisItem.id).FirstOrDefault().Level < thisItem.purchase_limit)
+        if(Singleton<AccountManager>.Instance.GetAccount().account_item.Where(x => x.id == thisItem.id).Select(x => x.Level).FirstOrDefault() < thisItem.purchase_limit)
         {
             itemLevel.text = "Level " + (thisItem.Level + 1);
             itemImg.sprite = shopManagerInst.GetPlayerArmorInfoSprite(thisItemType, thisItem.Level);

@@ -62,6 +62,12 @@ public class S_ShopPotions : MonoBehaviour {
                 }
                 RefreshUI();
             }, (API_Error error) => {
+                if (error.error_code != "341")
+                {
+                    LoadingPanel.Loading = false;
+                    Messager.ShowMessage("Fail", GameInfoManager.GetMessage(error.error_code, error.error_message));
+                    return;
+                }
                 Messager.ShowMessage("Fail", "Insufficient gem, purchase more?", () => {
                     if (_onFailPurchaseMoreGem != null)
                     {
@@ -90,7 +96,7 @@ public class S_ShopPotions : MonoBehaviour {
         {
             itemLevel.text = "Level " + (thisItem.Level + 1); 
         }
-        if (Singleton<AccountManager>.Instance.GetAccount().account_item.Where(x => x.id == thisItem.id).FirstOrDefault().Level >= thisItem.purchase_limit)
+        if (Singleton<AccountManager>.Instance.GetAccount().account_item.Where(x => x.id == thisItem.id).Select(x => x.Level).FirstOrDefault() >= thisItem.purchase_limit)
         {
             soldOutImg.SetActive(true);
             costObj.SetActive(false);

@@ -14,7 +14,7 @@ public class S_TouchNMouse : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         if (isDragging)
         {
-            startPoint = Input.GetTouch(0).position.y;
+            startPoint = Input.mousePosition.y;
             length = startPoint - endPoint;
             endPoint = startPoint;
 

@@ -31,7 +31,6 @@ public class ShopChild : MonoBehaviour {
             Background.sprite = PromoBackgroundSprite;
             PromoImage.SetActive(true);
             OriginalPrice.enabled = true;
-            StartCoroutine(LANRAREX_Utility.Download_img(item.img_url, ItemImage, () => { ItemImage.enabled = true; }));
         }
         else
         {
@@ -39,6 +38,7 @@ public class ShopChild : MonoBehaviour {
             PromoImage.SetActive(false);
             OriginalPrice.enabled = false;
         }
+        StartCoroutine(LANRAREX_Utility.Download_img(item.img_url, ItemImage, () => { ItemImage.enabled = true; }));
 
     }
 }

@@ -44,7 +44,7 @@ public class WheelMenu : MonoBehaviour
 
         }).AddTo(this);
 
-        mouseUp.Subscribe(x => { isDraging = false; });
+        mouseUp.Subscribe(x => { isDraging = false; }).AddTo(this);
 
     }
     void Snapping(){

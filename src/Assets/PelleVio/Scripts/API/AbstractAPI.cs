@@ -167,7 +167,6 @@ namespace PelleVio
                     else
                     {
                         error.error_api = path;
-                        FailListener.Invoke(error);
                     }
 
                     error.error_api = path;
@@ -319,7 +318,6 @@ namespace PelleVio
                     else
                     {
                         error.error_api = path;
-                        FailListener.Invoke(error);
                     }
 
                     FailListener.Invoke(error);

@@ -14,7 +14,7 @@ public abstract class C_ScreenManager : MonoBehaviour {
 	{
 		foreach (C_GameController i in gameControllers)
 		{
-			if ( i.GetType() == typeof(T))
+			if ( i != null && i.GetType() == typeof(T))
 			{
 				return (T) System.Convert.ChangeType (i, typeof(T));
 			}

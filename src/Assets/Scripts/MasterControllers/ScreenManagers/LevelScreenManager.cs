@@ -34,7 +34,8 @@ public class C_LevelScreenManager : C_ScreenManager
 				
 				yield return StartCoroutine( controller.InitializeController() );
 			}
-			levelController = (LevelManagers) controller;
+			if (controller is LevelManagers)
+				levelController = (LevelManagers) controller;
 		}
 
 		//Initialize the rest
@@ -54,7 +55,7 @@ public class C_LevelScreenManager : C_ScreenManager
 			}
 		}
 
-		if (gameControllerCount == 0)
+		if (gameControllerCount == 0 && loadingTransition != null)
 		{
 			//No data to load, automatically will be ready
 			yield return StartCoroutine (C_GameManager.Instance.FakeLoad(

@@ -50,7 +50,7 @@ public class C_ShopScreenManager : C_ScreenManager
 			}
 		}
 
-		if (gameControllerCount == 0)
+		if (gameControllerCount == 0 && loadingTransition != null)
 		{
 			//No data to load, automatically will be ready
 			yield return StartCoroutine (C_GameManager.Instance.FakeLoad(

@@ -45,7 +45,7 @@ namespace PelleVio
             try
             {
                 gameData = JsonConvert.DeserializeObject<GameInfoData>(ObscuredPrefs.GetString("GameInforInformation", string.Empty));
-                loadAccountCallback(true);
+                loadAccountCallback(gameData != null);
             }
             catch (JsonException e)
             {
@@ -103,7 +103,7 @@ namespace PelleVio
         {
             if (gameData != null)
             {
-                return gameData.level_setting.Where(x => x.stage_level.Equals(Level.ToString())).FirstOrDefault().retry_gem;
+                return gameData.level_setting.Where(x => x.stage_level.Equals(Level.ToString())).Select(x => x.retry_gem).FirstOrDefault() ?? "1";
             }
 
             return "1";

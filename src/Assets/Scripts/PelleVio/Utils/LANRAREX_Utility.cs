@@ -171,11 +171,14 @@ namespace PelleVio
             using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(img_url))
             {
                 yield return www.SendWebRequest();
-                Texture2D downloadedTexture = DownloadHandlerTexture.GetContent(www);
-                Rect rect = new Rect(0, 0, downloadedTexture.width, downloadedTexture.height);
-                Sprite downloadedSprite = Sprite.Create(downloadedTexture, rect, new Vector2(0.5f, 0.5f), 100);
-                image.sprite = downloadedSprite;
-                image.enabled = true;   //REMEMBER TO ENABLE THE RENDERER
+                if (!www.isNetworkError && !www.isHttpError)
+                {
+                    Texture2D downloadedTexture = DownloadHandlerTexture.GetContent(www);
+                    Rect rect = new Rect(0, 0, downloadedTexture.width, downloadedTexture.height);
+                    Sprite downloadedSprite = Sprite.Create(downloadedTexture, rect, new Vector2(0.5f, 0.5f), 100);
+                    image.sprite = downloadedSprite;
+                    image.enabled = true;   //REMEMBER TO ENABLE THE RENDERER
+                }
                 www.Dispose();
             }
 

@@ -28,6 +28,11 @@ namespace PelleVio
             LocalizationManager.instance.AddLanguageChangeInterface(this);
         }
 
+        void OnDestroy()
+        {
+            LocalizationManager.instance.RemoveLanguageChangeInterface(this);
+        }
+
         string ChangeTelco(string content)
         {
             switch (LocalizationManager.instance.SelectedCountry)

@@ -46,7 +46,7 @@ namespace PelleVio
                     }
                     else
                     {
-                        ShowRequireMobileDataPanel();
+                        ShowRequireMobileDataPanel(Subscribe);
                     }
                 }
                 else
@@ -212,7 +212,7 @@ namespace PelleVio
             }
             else
             {
-                ShowRequireMobileDataPanel();
+                ShowRequireMobileDataPanel(TelcoLogin);
             }
         }
 
@@ -384,7 +384,7 @@ namespace PelleVio
             switch (error.error_code)
             {
                 case "310":
-                    ShowRequireMobileDataPanel();
+                    ShowRequireMobileDataPanel(Subscribe);
                     break;
                 case "331":
                     Messager.ShowMessage("Telderia Knight Clash", error.error_message, () =>
@@ -427,12 +427,12 @@ namespace PelleVio
                 SuccessAction();
         }
 
-        void ShowRequireMobileDataPanel()
+        void ShowRequireMobileDataPanel(UnityEngine.Events.UnityAction _retry)
         {
             LoadingPanel.Loading = false;
             Messager.ShowMessage("Subscribe", "Please turn off wifi and enable 3G/4G to join " + PelleVio.Instance.GetSelectedContestHeader(), () =>
                {
-                   Subscribe();
+                   _retry();
                },
                     () =>
                     {
