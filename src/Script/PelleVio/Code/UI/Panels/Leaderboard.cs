@@ -44,22 +44,22 @@ public class Leaderboard : AbstractShareUIPanel<Leaderboard> {
 
         MelrevexAPI.CreateAPI().GetLeaderboard((result) => {
             for (int i = 0; i < result.data.leaderboard.Count; i++) {
-                var GO = Instantiate(LeaderboardChildPref, ContentPanel).GetComponent<LeaderboardChild>();
+                var entry = Instantiate(LeaderboardChildPref, ContentPanel).GetComponent<LeaderboardChild>();
 
                 var userDetail = result.data.leaderboard[i];
 
                 if (i < 10) {
-                    GO.Rank.SetActive(false);
-                    GO.Finalist.SetActive(true);
+                    entry.Rank.SetActive(false);
+                    entry.Finalist.SetActive(true);
                 }
                 else {
-                    GO.Rank.SetActive(true);
-                    GO.Finalist.SetActive(false);
+                    entry.Rank.SetActive(true);
+                    entry.Finalist.SetActive(false);
                 }
 
-                GO.Name.text = userDetail.name;
-                GO.RankText.text = (i + 1).ToString();
-                GO.transform.localScale = Vector3.one;
+                entry.Name.text = userDetail.name;
+                entry.RankText.text = (i + 1).ToString();
+                entry.transform.localScale = Vector3.one;
             }
             LoadingPanel.Loading = false;
         }, (error) => {
