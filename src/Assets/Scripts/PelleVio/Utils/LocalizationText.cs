@@ -17,7 +17,6 @@ namespace PelleVio
             textComponent = GetComponent<Text>();
             string currentText = textComponent.text;
 
-            currentText = textComponent.text;
             var result = LocalizationManager.GetLocalizedValue(key, currentText);
             if (result.ToLower().Contains("celcom"))
             {
