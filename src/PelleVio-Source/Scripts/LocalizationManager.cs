@@ -81,13 +81,11 @@ namespace PelleVio
 
             if (!string.IsNullOrEmpty(country))
             {
-                Country getCountry = (Country)Enum.Parse(typeof(Country), country);
-                SelectedCountry = getCountry;
+                SelectedCountry = (Country)Enum.Parse(typeof(Country), country);
 
                 if (!string.IsNullOrEmpty(lang))
                 {
-                    Language getLanguage = (Language)Enum.Parse(typeof(Language), lang);
-                    SelectedLanguage = getLanguage;
+                    SelectedLanguage = (Language)Enum.Parse(typeof(Language), lang);
 
                     loadLocalizationText();
                 }
