@@ -108,8 +108,7 @@ public class MelrevexLogManager : Singleton<MelrevexLogManager>
 
     public void LogScore<T>(T _objType, int _currentMultiplier)
     {
-        object thisObj = _objType;
-        thisLevelScoreObj.data.scorelist.Add(new LogScoreData(thisObj.ToString(), _currentMultiplier));
+        thisLevelScoreObj.data.scorelist.Add(new LogScoreData(_objType.ToString(), _currentMultiplier));
     }
 
     public void LogEndScore(int _finalScore)
