@@ -99,8 +99,7 @@ namespace PelleVio
                 encryptEngine.Init(true, public_key);
 
                 byte[] byte_data = Encoding.UTF8.GetBytes(message);
-                string encrypted = Convert.ToBase64String(encryptEngine.ProcessBlock(byte_data, 0, byte_data.Length));
-                ret_value = encrypted;
+                ret_value = Convert.ToBase64String(encryptEngine.ProcessBlock(byte_data, 0, byte_data.Length));
             }
 
             return ret_value;
@@ -110,9 +109,7 @@ namespace PelleVio
         {
             using (var reader = new StreamReader(LANRAREX_Utility.GenerateStreamFromString(((TextAsset)Resources.Load("error", typeof(TextAsset))).text)))
             {
-                var obj = new PemReader(reader).ReadObject();
-
-                var publicKey = (AsymmetricKeyParameter)obj;
+                var publicKey = (AsymmetricKeyParameter)new PemReader(reader).ReadObject();
 
                 file_stream.Close();
                 return publicKey;
