@@ -405,7 +405,7 @@ namespace PelleVio
             if (json_object != null)
                 form.AddField("json", JsonUtility.ToJson(json_object));
             (ObservableWWW.Post(PelleVio.Instance.GetSelectedContestTelcoData().APIURL + "/error", form, headerDic)
-                .Timeout(TimeSpan.FromSeconds(30)))
+                .Timeout(TimeSpan.FromSeconds(timeoutDuration)))
                 .Subscribe((string result) =>
                 {
                     GenericJSON model = JsonConvert.DeserializeObject<GenericJSON>(result);
