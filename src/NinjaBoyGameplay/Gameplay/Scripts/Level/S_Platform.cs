@@ -69,9 +69,9 @@ public class S_Platform : S_LevelObject
         {
             TrapsInfos trapInfos = Singleton<G_StaticDatas>.Instance.GetTrapInfo(setLocationWithTraps[i].trapToSpawn);
             
-            int random100 = UnityEngine.Random.Range(0, 2);
+            int randomNum = UnityEngine.Random.Range(0, 2);
 
-            if (random100 == 0)
+            if (randomNum == 0)
             {
                 GameObject trap = GameObject.Instantiate(trapInfos.trapPrefab, setLocationWithTraps[i].trapSpawnLocation);
                 trap.GetComponent<S_Traps>().Initialize(levelManagerInst);
