@@ -42,10 +42,10 @@ public class S_Bullet : S_LevelObject
 
 	void OnTriggerEnter2D (Collider2D other)
 	{
-		S_LevelObject l = other.GetComponent<S_LevelObject>();
-		if (l != null)
+		S_LevelObject levelObj = other.GetComponent<S_LevelObject>();
+		if (levelObj != null)
 		{
-			switch (l.levelObjectType)
+			switch (levelObj.levelObjectType)
 			{
 				case LevelObjectType.BULLET:
 				case LevelObjectType.COLLECTABLES:
@@ -53,11 +53,11 @@ public class S_Bullet : S_LevelObject
 
 				case LevelObjectType.ENEMY_UNIT:
 				case LevelObjectType.PLAYER:
-					HitPlayerLogic (l);
+					HitPlayerLogic (levelObj);
 					break;
 
 				case LevelObjectType.PLAYER_BULLET:
-					HitByPlayerBullet ((S_Bullet)l);
+					HitByPlayerBullet ((S_Bullet)levelObj);
 					break;
 				case LevelObjectType.OFFSCREENDESTROYER:
 					OnHitOffScreenDestroyer();
