@@ -9,8 +9,7 @@ public class S_LevelCollectables : S_LevelObject
         S_LevelObject other_LevelObject = other.GetComponent<S_LevelObject>();
         if (other_LevelObject != null)
         {
-            LevelObjectType other_LevelObject_type = other_LevelObject.levelObjectType;
-            switch (other_LevelObject_type)
+            switch (other_LevelObject.levelObjectType)
             {
                 case LevelObjectType.PLAYER:
                     {
