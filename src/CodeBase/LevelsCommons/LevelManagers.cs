@@ -510,9 +510,9 @@ public abstract class LevelManagers : C_GameController
 
     protected void SpawnLevelBG(GameObject _levelBg)
     {
-        var li = Instantiate(_levelBg).GetComponent<S_LevelBG>();
-        li.Initialization(horizontalMoveControlInst);
-        thisLevelBGInst = li;
+        var levelBGInst = Instantiate(_levelBg).GetComponent<S_LevelBG>();
+        levelBGInst.Initialization(horizontalMoveControlInst);
+        thisLevelBGInst = levelBGInst;
     }
 
     protected void InitPotionsExtraUpgrade()
