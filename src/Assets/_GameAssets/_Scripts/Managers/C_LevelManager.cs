@@ -351,7 +351,7 @@ public class C_LevelManager : LevelManagers {
     //Only enemies that has probability spawn chances will spawn, they must add up to 1
     EnemiesInfos GetRandomizeEnemyToSpawn(EnemiesToSpawnInfo _enemies)
     {
-        float spawnProbabilityTotal = 0.0f;
+        float randomVal = 0.0f;
         float probabilityChancesTotal = 0.0f;
 
         float[] probabilitySpawnChances = new float[_enemies.enemyToSpawn.Length + 1];
@@ -370,12 +370,12 @@ public class C_LevelManager : LevelManagers {
             probabilitySpawnChances[i + 1] += probabilitySpawnChances[i];      // Creates the collective or cumulative probability
         }
 
-        spawnProbabilityTotal = Random.Range(0.0f, 1.0f);
+        randomVal = Random.Range(0.0f, 1.0f);
 
         for (int i = 0; i < _enemies.enemyToSpawn.Length; i++)
         {
-            if (spawnProbabilityTotal > probabilitySpawnChances[i] &&
-                   spawnProbabilityTotal < probabilitySpawnChances[i + 1])
+            if (randomVal > probabilitySpawnChances[i] &&
+                   randomVal < probabilitySpawnChances[i + 1])
             {
                 //Return that enemy..
                 return G_StaticDatas.Instance.GetEnemyInfo(_enemies.enemyToSpawn[i].enemyId);
