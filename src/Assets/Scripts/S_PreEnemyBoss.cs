@@ -21,8 +21,8 @@ public class S_PreEnemyBoss : MonoBehaviour
 
     private IEnumerator OnBossAppear()
     {
-        var _multiplier  = (transform.position.x - Camera.main.ViewportToWorldPoint(new Vector3(viewportXToGo, 0)).x);
-        var lerpToPos = transform.localPosition.x - _multiplier;
+        var camDistance  = (transform.position.x - Camera.main.ViewportToWorldPoint(new Vector3(viewportXToGo, 0)).x);
+        var lerpToPos = transform.localPosition.x - camDistance;
 
         while (transform.localPosition.x >= lerpToPos + lerpPrecision)
         {

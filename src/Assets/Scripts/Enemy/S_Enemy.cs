@@ -193,9 +193,9 @@ public abstract class S_Enemy : S_Unit
     protected virtual void OnGrounded()
     {
         thisRigidbody2D.gravityScale = 0f;
-        Vector3 playerVelocity = thisRigidbody2D.velocity;
-        playerVelocity.y = 0;
-        thisRigidbody2D.velocity = playerVelocity;
+        Vector3 velocity = thisRigidbody2D.velocity;
+        velocity.y = 0;
+        thisRigidbody2D.velocity = velocity;
     }
 
     protected virtual void UponActivationUpdateCall() { }
