@@ -47,7 +47,7 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
     private GameObject _swordBullet;
     [SerializeField] private GameObject swords;
     [SerializeField] private GameObject swordBullet;
-    private int _swordAmount = 5;
+    private int swordPoolSize = 5;
     private List<S_B_BlackKnight_Sword> swordList = new List<S_B_BlackKnight_Sword>();
     [SerializeField] private int swordAmount = 5;
     [SerializeField] private float swordDropInterval = 1.2f;
@@ -69,7 +69,7 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
     private Coroutine coHurtFeedback;
 
     private float initialX;
-    private int tempIndex;
+    private int lastRangeIndex;
 
     private void Awake()
     {
@@ -79,7 +79,7 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
         attack1WorldTopYPos = mainCam.ViewportToWorldPoint(new Vector3(transform.position.x, attack1ViewportTopYPos, transform.position.z)).y;
         attack1WorldBtmYPos = mainCam.ViewportToWorldPoint(new Vector3(transform.position.x, attack1ViewportBtmYPos, transform.position.z)).y;
 
-        for (int i = 0; i < _swordAmount; i++)
+        for (int i = 0; i < swordPoolSize; i++)
         {
             _swordBullet = Instantiate(swordBullet, swords.transform, true);
             swordList.Add(_swordBullet.GetComponent<S_B_BlackKnight_Sword>());
@@ -318,13 +318,13 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
 
     IEnumerator IESwordRain()
     {
-        int temp_swordAmount = 0;
+        int droppedSwordCount = 0;
 
         int j = 0;
-        int c = Random.Range(0, 2);
+        int rangeSetRandom = Random.Range(0, 2);
         float[] attackRangeSet = new float[5];
 
-        if (c == 0)
+        if (rangeSetRandom == 0)
         {
             attackRangeSet = attackRangeSet1;
         }
@@ -337,16 +337,16 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
         {
             if (!swordList[j].gameObject.activeInHierarchy)
             {
-                int a = Random.Range(0, 5);
+                int rangeIndex = Random.Range(0, 5);
 
-                while (a == tempIndex)
+                while (rangeIndex == lastRangeIndex)
                 {
-                    a = Random.Range(0, 5);
+                    rangeIndex = Random.Range(0, 5);
                 }
 
-                tempIndex = a;
+                lastRangeIndex = rangeIndex;
 
-                attackRange = attackRangeSet[a];
+                attackRange = attackRangeSet[rangeIndex];
 
                 swordList[j].transform.position = Camera.main.ViewportToWorldPoint(new Vector3(attackRange, 1.1f));
                 swordList[j].transform.position = new Vector3(swordList[j].transform.position.x, swordList[j].transform.position.y, swordList[j].transform.position.z);
@@ -354,16 +354,16 @@ public class S_EBoss_BlackKnight : S_EnemyBoss
 
                 yield return swordList[j].IEStartToDropSword(swordDropInterval);
 
-                if (++j == _swordAmount)
+                if (++j == swordPoolSize)
                 {
                     j = 0;
                 }
 
-                ++temp_swordAmount;
+                ++droppedSwordCount;
             }
         }
 
-        if (temp_swordAmount == swordAmount)
+        if (droppedSwordCount == swordAmount)
         {
             anim.Play("Second Attack End");
         }
