@@ -20,7 +20,7 @@ public class S_E_ShadowStalker : S_Enemy
     private bool jump;
     private float increment = 1;
     [SerializeField] private float jumpSpeed = 1;
-    bool aldJump;
+    bool alreadyJumped;
     void Awake()
     {
         thisBoxCollider2D = GetComponent<BoxCollider2D>();
@@ -29,7 +29,7 @@ public class S_E_ShadowStalker : S_Enemy
     private void ShootFirstArrow()
     {
         Invoke("Jump", jumpDelay);
-        GameObject clone = Instantiate(firstArrow, transform.position + new Vector3(arrowInitialX, arrowInitialY), transform.rotation);
+        Instantiate(firstArrow, transform.position + new Vector3(arrowInitialX, arrowInitialY), transform.rotation);
     }
 
     private void ShootSecondArrow()
@@ -102,7 +102,7 @@ public class S_E_ShadowStalker : S_Enemy
                 thisBoxCollider2D.enabled = true;
                 transform.Translate(new Vector3(reappearDistance, 0));
                 jump = false;
-                aldJump = true;
+                alreadyJumped = true;
             }
         }
     }
@@ -115,7 +115,7 @@ public class S_E_ShadowStalker : S_Enemy
     {
         base.OnGrounded();
         groundedPosition = transform.position;
-        if (shotFirstArrow && aldJump)
+        if (shotFirstArrow && alreadyJumped)
         {
             isActivated = false;
         }
