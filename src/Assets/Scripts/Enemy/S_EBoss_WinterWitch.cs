@@ -271,7 +271,7 @@ public class S_EBoss_WinterWitch : S_EnemyBoss
 
     void InstantiateBulletInPool()
     {
-        GameObject newBullet = Instantiate(iceSpikeBulletPrefab, transform) as GameObject;
+        GameObject newBullet = Instantiate(iceSpikeBulletPrefab, transform);
         S_B_WinterWitchIceSpike iceSpike = newBullet.GetComponent<S_B_WinterWitchIceSpike>();
         iceSpike.InitializeBullet(shootDamage);
         iceSpike.gameObject.SetActive(false);
