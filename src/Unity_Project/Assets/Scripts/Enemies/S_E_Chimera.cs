@@ -39,8 +39,7 @@ public class S_E_Chimera : S_Enemy
 
     protected override void OnActivateEnemy()
     {
-        int rnum = Random.Range(0, 2);
-        anim.SetInteger("state", rnum);
+        anim.SetInteger("state", Random.Range(0, 2));
     }
 
     protected override void OnDeActivateEnemy()
