@@ -76,8 +76,8 @@ public class S_E_GiantSpider : S_Enemy
             transform.Translate(Vector3.right * speed * Time.deltaTime);
             if (transform.position.x - Camera.main.ViewportToWorldPoint(new Vector3(0.7f, ViewportHeight, Camera.main.nearClipPlane)).x >= -0.5f && !shotWeb)
             {
-                GameObject obj = Instantiate(webPrefab, transform.position - Vector3.up, Quaternion.identity);
-                obj.GetComponent<S_O_GiantSpiderWeb>().Initialize(levelManagerInst, this);
+                GameObject webClone = Instantiate(webPrefab, transform.position - Vector3.up, Quaternion.identity);
+                webClone.GetComponent<S_O_GiantSpiderWeb>().Initialize(levelManagerInst, this);
                 shotWeb = true;
             }
 
