@@ -17,7 +17,7 @@ public class S_B_ShadowStalkerBullet2 : S_Bullet{
 
     [SerializeField] private float upwardsFriction;
     private bool _return = false;
-    private float speeds;
+    private float step;
     private Vector3 destination;
 
     private void Start()
@@ -33,12 +33,12 @@ public class S_B_ShadowStalkerBullet2 : S_Bullet{
     // Update is called once per frame
     void Update()
     {
-        speeds = speed * Time.deltaTime;
+        step = speed * Time.deltaTime;
         if (_return)
         {
             thisRigidbody2D.transform.eulerAngles = new Vector3(0f, 0f, Mathf.Atan2(positionToGo.y - this.gameObject.transform.position.y,
                                                                                     positionToGo.x - this.gameObject.transform.position.x) * Mathf.Rad2Deg);
-            this.transform.position = Vector3.MoveTowards(transform.position, initialPos, speeds); 
+            this.transform.position = Vector3.MoveTowards(transform.position, initialPos, step); 
         }
         else
         {

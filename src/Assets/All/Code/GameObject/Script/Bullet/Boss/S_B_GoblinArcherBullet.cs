@@ -15,7 +15,7 @@ public class S_B_GoblinArcherBullet : S_Bullet
     private Vector3 positionToGo;
     private Vector3 initialPos;
 
-    private float speeds;
+    private float step;
 
     private Rigidbody2D thisRigidbody2D;
     private bool _return = false;
@@ -30,18 +30,18 @@ public class S_B_GoblinArcherBullet : S_Bullet
 
     private void Update()
     {
-        speeds = speed * Time.deltaTime;
+        step = speed * Time.deltaTime;
 
         if (!_return)
         {
             thisRigidbody2D.transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(gameObject.transform.position.y - positionToGo.y, gameObject.transform.position.x - positionToGo.x) * Mathf.Rad2Deg);
-            gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, positionToGo, speeds);
+            gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, positionToGo, step);
         }
 
         if (_return)
         {
             thisRigidbody2D.transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(positionToGo.y - gameObject.transform.position.y, positionToGo.x - gameObject.transform.position.x) * Mathf.Rad2Deg);
-            transform.position = Vector3.MoveTowards(transform.position, initialPos, speeds);
+            transform.position = Vector3.MoveTowards(transform.position, initialPos, step);
         }
 
         if (_return && transform.position == initialPos)
