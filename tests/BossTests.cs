@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J46-J50: each boss level played to its boss: name, icon and HP bar, its attacks, hurt by the spear, its death and the win.
+// Each boss level played to its boss: name, icon and HP bar, its attacks, hurt by the spear, its death and the win.
 public class BossTests : LevelPlay
 {
 	S_EnemyBoss boss;

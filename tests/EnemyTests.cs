@@ -83,7 +83,7 @@ public abstract class LevelPlay : Play
 	}
 }
 
-// J32-J45: each enemy from the level data, woken, attacking, hurt, killed and scored.
+// Each enemy from the level data, woken, attacking, hurt, killed and scored.
 public class EnemyTests : LevelPlay
 {
 	[Fact]

@@ -5,7 +5,7 @@ using PelleVio;
 using UnityEngine;
 using Xunit;
 
-// J21-J31: story and endless levels, played with taps; the rules through the level's own objects, as their callers use them.
+// Story and endless levels, played with taps; the rules through the level's own objects, as their callers use them.
 public class LevelTests : Play
 {
 	const string Subscriber = "60123456789", Inactive = "60122222222";

@@ -16,7 +16,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J59-J66: the SDK layer and its support classes, against the server stand-in.
+// The SDK layer and its support classes, against the server stand-in.
 public class SdkTests : Play, IDisposable
 {
 	HttpListener fake;
@@ -78,7 +78,7 @@ public class SdkTests : Play, IDisposable
 		base.Dispose();
 	}
 
-	#region J59 API client
+	#region API client
 	[Fact]
 	public void J59_ApiClient_LeaderboardWithTokenAndFormFromTelcoUrl()
 	{
@@ -139,7 +139,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J60 reply models
+	#region reply models
 	[Fact]
 	public void J60_Models_SubscriberAccountFromTelcoLogin()
 	{
@@ -187,7 +187,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J61 game info
+	#region game info
 	[Theory]
 	[InlineData(false, "5", "10", "15")]
 	[InlineData(true, "1", "1", "1")]
@@ -214,7 +214,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J62 encrypted form, JSON dictionary
+	#region encrypted form, JSON dictionary
 	[Fact]
 	public void J62_Crypto_ScoreUploadAcceptedByServer()
 	{
@@ -235,7 +235,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J63 version check, text helpers
+	#region version check, text helpers
 	[Theory]
 	[InlineData("1.2.3", "2.0.0", UPDATE_TYPE.FORCE_UPDATE)]
 	[InlineData("1.2.3", "0.9.9", UPDATE_TYPE.UPDATED)]
@@ -269,7 +269,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J64 telco
+	#region telco
 	bool? Contest()
 	{
 		bool? contest = null;
@@ -312,7 +312,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J65 analytics
+	#region analytics
 	static readonly Dictionary<string, Action> Trackers = new Dictionary<string, Action>
 	{
 		["LoginReward"] = TrackingEngine.TrackLoginReward,
@@ -356,7 +356,7 @@ public class SdkTests : Play, IDisposable
 	}
 	#endregion
 
-	#region J66 action and score logs
+	#region action and score logs
 	[Fact]
 	public void J66_ActionLog_ApiCallsByScene_KeepsLast20()
 	{

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J1-J16: boot, cover, menu and the panels around it, played with typed commands.
+// Boot, cover, menu and the panels around it, played with typed commands.
 public class ShellTests : Play
 {
 	const string Subscriber = "60123456789", Inactive = "60122222222";

@@ -1,7 +1,7 @@
 using UnityEngine.Purchasing;
 using Xunit;
 
-// J17-J20: the shop scene, armour and potion upgrades for gems, gems for money.
+// The shop scene, armour and potion upgrades for gems, gems for money.
 public class ShopTests : Play
 {
 	string Show() => Do("show");

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J67: hero model of the menus and panels, sprite part combiner, material swap, camera shake, platform trap trigger base.
+// Hero model of the menus and panels, sprite part combiner, material swap, camera shake, platform trap trigger base.
 public class SupportTests : Play
 {
 	string Show() => Do("show");

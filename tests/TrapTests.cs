@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// J51-J58: each trap on a platform slot ahead, woken by the activator and hurting the player; the shield and invulnerability keep it off.
+// Each trap on a platform slot ahead, woken by the activator and hurting the player; the shield and invulnerability keep it off.
 public class TrapTests : LevelPlay
 {
 	// As S_Platform.InitTrapToSpawn: the trap's prefab from the level data under a trap slot, initialised with the level manager.
