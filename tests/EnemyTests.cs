@@ -87,7 +87,7 @@ public abstract class LevelPlay : Play
 public class EnemyTests : LevelPlay
 {
 	[Fact]
-	public void J32_Dragon_FireballHurtsThenReflectedFireballKillsItFor300()
+	public void Dragon_FireballHurtsThenReflectedFireballKillsItFor300()
 	{
 		ToLevel(9);
 		int h = Hearts(), s = Score();
@@ -100,7 +100,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J33_FireSlime_StabbedFor200SplitsIntoBurningChunks()
+	public void FireSlime_StabbedFor200SplitsIntoBurningChunks()
 	{
 		ToLevel(8);
 		int h = Hearts(), s = Score();
@@ -112,7 +112,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J34_FlyingSkull_DivesIntoPlayerThenStabbedFor100()
+	public void FlyingSkull_DivesIntoPlayerThenStabbedFor100()
 	{
 		ToLevel(3);
 		BodyHitThenStab(EnemiesId.FLYING_SKULL, 100, skull =>
@@ -125,7 +125,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J35_GiantSpider_CrawlsOnRoofSpitsSlowingWebThenStabbedFor200()
+	public void GiantSpider_CrawlsOnRoofSpitsSlowingWebThenStabbedFor200()
 	{
 		ToLevel(2);
 		var spider = Spawn<S_E_GiantSpider>(EnemiesId.GIANT_SPIDER);
@@ -137,7 +137,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J36_GoblinArcher_ArrowHurtsThenReflectedArrowKillsItFor200()
+	public void GoblinArcher_ArrowHurtsThenReflectedArrowKillsItFor200()
 	{
 		ToLevel(1);
 		int h = Hearts(), s = Score();
@@ -153,7 +153,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J37_GoblinRider_ChargesThenStabbedFor200()
+	public void GoblinRider_ChargesThenStabbedFor200()
 	{
 		ToLevel(1);
 		BodyHitThenStab(EnemiesId.GOBLIN_RIDER, 200, rider =>
@@ -168,21 +168,21 @@ public class EnemyTests : LevelPlay
 	[InlineData(1, EnemiesId.GOBLIN_WARRIOR)]
 	[InlineData(3, EnemiesId.ICE_GOBLIN)]
 	[InlineData(5, EnemiesId.SAND_DWELLER_WARRIOR)]
-	public void J38_StandingWarrior_BlocksThePlayerThenStabbedFor100(int level, EnemiesId id)
+	public void StandingWarrior_BlocksThePlayerThenStabbedFor100(int level, EnemiesId id)
 	{
 		ToLevel(level);
 		BodyHitThenStab(id, 100, e => Assert.True(Playing(e, "Idle")));
 	}
 
 	[Fact]
-	public void J39_MiniFlyingDrake_HurtsOnContactThenStabbedFor200()
+	public void MiniFlyingDrake_HurtsOnContactThenStabbedFor200()
 	{
 		ToLevel(9);
 		BodyHitThenStab(EnemiesId.MINI_FLYING_DRAKE, 200);
 	}
 
 	[Fact]
-	public void J40_SandDwellerBomber_BombFlamesHurtThenStabbedFor200()
+	public void SandDwellerBomber_BombFlamesHurtThenStabbedFor200()
 	{
 		ToLevel(5);
 		int h = Hearts(), s = Score();
@@ -197,7 +197,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J41_Scorpion_StabbedItBurrowsResurfacesAheadThenStabbedFor300()
+	public void Scorpion_StabbedItBurrowsResurfacesAheadThenStabbedFor300()
 	{
 		ToLevel(5);
 		int s = Score();
@@ -212,7 +212,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J42_ShadowStalker_AmbushBombHurtsThenReflectedArrowHurtsIt()
+	public void ShadowStalker_AmbushBombHurtsThenReflectedArrowHurtsIt()
 	{
 		ToLevel(7, "4");
 		int h = Hearts();
@@ -226,7 +226,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J43_SkeletonSpearman_ImmuneSkeletonHurtsThenBrokenIntoAnOrbThatDiesAtATouchFor200()
+	public void SkeletonSpearman_ImmuneSkeletonHurtsThenBrokenIntoAnOrbThatDiesAtATouchFor200()
 	{
 		ToLevel(4);
 		int h = Hearts(), s = Score();
@@ -241,7 +241,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J43_SkeletonSpearman_BrokenSkeletonsOrbFloatsUp()
+	public void SkeletonSpearman_BrokenSkeletonsOrbFloatsUp()
 	{
 		ToLevel(4);
 		Do("wait 1.6");
@@ -252,7 +252,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J44_Yeti_SnowballHurtsKnockedBackTurnsIntoYetiThenDiesFor300()
+	public void Yeti_SnowballHurtsKnockedBackTurnsIntoYetiThenDiesFor300()
 	{
 		ToLevel(4);
 		int h = Hearts(), s = Score();
@@ -266,7 +266,7 @@ public class EnemyTests : LevelPlay
 	}
 
 	[Fact]
-	public void J45_Chimera_PoisonSpatAheadHurtsAndStabbedFor300()
+	public void Chimera_PoisonSpatAheadHurtsAndStabbedFor300()
 	{
 		ToLevel(10);
 		int h = Hearts(), s = Score();

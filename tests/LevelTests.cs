@@ -54,7 +54,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J21_BuildLevel_FromDataThenEndPlatformAtEnemyCount()
+	public void BuildLevel_FromDataThenEndPlatformAtEnemyCount()
 	{
 		ToLevel("--level", "5");
 		var start = Show();
@@ -80,7 +80,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J22_RunLoop_ScrollsRecyclesActivatesAndPitEndsRun()
+	public void RunLoop_ScrollsRecyclesActivatesAndPitEndsRun()
 	{
 		ToLevel("--level", "3");
 		var rig = GameObject.Find("HorizontalMovementController").transform;
@@ -100,7 +100,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J22_JumpFromUnderALedge_ItLetsThePlayerThroughThenTurnsSolid()
+	public void JumpFromUnderALedge_ItLetsThePlayerThroughThenTurnsSolid()
 	{
 		ToLevel("--level", "3");
 		Hero.SetPlayerImmunity(true);
@@ -119,7 +119,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J23_Player_StabJumpHurtBlinkAndDie()
+	public void Player_StabJumpHurtBlinkAndDie()
 	{
 		ToLevel();
 		Do("key N");
@@ -153,7 +153,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J24_Score_KillsAndStarsAddUpWithCombo()
+	public void Score_KillsAndStarsAddUpWithCombo()
 	{
 		ToLevel();
 		Do("wait 3");
@@ -168,7 +168,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J24_Score_SizeTimesMultiplierCappedAtTenBonusFlatResetAtEnd()
+	public void Score_SizeTimesMultiplierCappedAtTenBonusFlatResetAtEnd()
 	{
 		ToLevel();
 		Do("key N", "wait 0.5");
@@ -192,7 +192,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J25_PotionDroppedByKillIsPickedUp()
+	public void PotionDroppedByKillIsPickedUp()
 	{
 		ToLevel("--seed", "3");
 		string s = StabUntil("Potion(Clone)", 60);
@@ -209,7 +209,7 @@ public class LevelTests : Play
 	[Theory]
 	[InlineData(Subscriber, 2)]
 	[InlineData(Inactive, 1)]
-	public void J25_Potions_HealthShieldSpearInvulnerableAndUpgrades(string msisdn, int shieldHits)
+	public void Potions_HealthShieldSpearInvulnerableAndUpgrades(string msisdn, int shieldHits)
 	{
 		Start("--msisdn", msisdn);
 		if (msisdn == Inactive) SkipSignUp();
@@ -252,7 +252,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J26_Finish_VictoryWalkStageClearNextLevelKeepsHealthAndScore()
+	public void Finish_VictoryWalkStageClearNextLevelKeepsHealthAndScore()
 	{
 		ToLevel();
 		StabUntil("anim=Victory");
@@ -273,7 +273,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J26_LastLevelForNonSubscriber_VictoryPanelAndSubscribeOffer()
+	public void LastLevelForNonSubscriber_VictoryPanelAndSubscribeOffer()
 	{
 		Start("--msisdn", Inactive, "--level", "5");
 		SkipSignUp();
@@ -285,7 +285,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J30_Boss_MusicFadesToBossTheme()
+	public void Boss_MusicFadesToBossTheme()
 	{
 		ToLevel("--level", "2");
 		StabUntil("BossName \"Lord Dread\"", 200, true);
@@ -293,7 +293,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J30_Boss_PreBossSceneInfoHpBarColoursDeathWins()
+	public void Boss_PreBossSceneInfoHpBarColoursDeathWins()
 	{
 		ToLevel("--level", "8");
 		var pre = StabUntil("PreLevel8Boss(Clone)", 200, true);
@@ -319,7 +319,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J27_Revive_EnoughGems_ContinuesWithFullHealth()
+	public void Revive_EnoughGems_ContinuesWithFullHealth()
 	{
 		ToLevel();
 		var ask = DieWaiting();
@@ -337,7 +337,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J27_Revive_OverAPit_RidesOverIt()
+	public void Revive_OverAPit_RidesOverIt()
 	{
 		ToLevel("--level", "3");
 		DieWaiting();
@@ -347,7 +347,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J27_Revive_TooFewGems_OfferDeclinedAsksAgain()
+	public void Revive_TooFewGems_OfferDeclinedAsksAgain()
 	{
 		ToLevel();
 		AccountManager.Instance.GetAccount().gem_balance = 3;
@@ -362,7 +362,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J27_Revive_NoAccount_FreeContinue()
+	public void Revive_NoAccount_FreeContinue()
 	{
 		Start("--launcher");
 		Do("key B", "wait 4", "click CloseTutorialButton");
@@ -375,7 +375,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J27_Lose_NoUploadsNotHigherThenLosePanelAndRetry()
+	public void Lose_NoUploadsNotHigherThenLosePanelAndRetry()
 	{
 		ToLevel();
 		DieWaiting();
@@ -396,7 +396,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J28_Upload_KeyRefused370_BackToMenu()
+	public void Upload_KeyRefused370_BackToMenu()
 	{
 		ToLevel();
 		using (var rsa = System.Security.Cryptography.RSA.Create(2048))
@@ -409,7 +409,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J28_Upload_Failed_RetriedUntilAccepted()
+	public void Upload_Failed_RetriedUntilAccepted()
 	{
 		ToLevel();
 		DieWaiting();
@@ -424,7 +424,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J29_Pause_ResumeRestartAndMainMenu()
+	public void Pause_ResumeRestartAndMainMenu()
 	{
 		ToLevel();
 		var rig = GameObject.Find("HorizontalMovementController").transform;
@@ -449,7 +449,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J29_Pause_BackKeyThenResumeButton()
+	public void Pause_BackKeyThenResumeButton()
 	{
 		ToLevel();
 		Do("key Escape");
@@ -460,7 +460,7 @@ public class LevelTests : Play
 	}
 
 	[Fact]
-	public void J31_Endless_NewLevelPastThresholdThenLosePanelAndRetry()
+	public void Endless_NewLevelPastThresholdThenLosePanelAndRetry()
 	{
 		Start("--msisdn", Subscriber, "--seed", "2");
 		Do("click TapToStartButton", "wait 4", "click EndlessButton", "wait 4", "click CloseTutorialButton");

@@ -37,7 +37,7 @@ public class ShellTests : Play
 	static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
 	[Fact]
-	public void J1_Boot_ManagersOnceTablesLoadedCoverOpens()
+	public void Boot_ManagersOnceTablesLoadedCoverOpens()
 	{
 		Start("--msisdn", Subscriber);
 		Assert.Contains("Scene: Cover Scene", Show());
@@ -51,7 +51,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J2_SceneSwitch_FillAnimatesThenScreenReady()
+	public void SceneSwitch_FillAnimatesThenScreenReady()
 	{
 		Start("--msisdn", Subscriber);
 		Do("click TapToStartButton", "wait 1.2");
@@ -68,7 +68,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J3_Cover_NewPlayerTempAccountToMenu()
+	public void Cover_NewPlayerTempAccountToMenu()
 	{
 		Start();
 		var cover = Show();
@@ -84,7 +84,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J3_Cover_ReturningPlayerGoesStraightToTapToStart()
+	public void Cover_ReturningPlayerGoesStraightToTapToStart()
 	{
 		ToMenuAsNewPlayer();
 		Restart();
@@ -97,7 +97,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J3_Cover_InactiveNumber_SignUpPanelThenSkip()
+	public void Cover_InactiveNumber_SignUpPanelThenSkip()
 	{
 		Start("--msisdn", Inactive);
 		var cover = Show();
@@ -111,7 +111,7 @@ public class ShellTests : Play
 	[Theory]
 	[InlineData("60100000000", "", "[Messager] Error: You are not a Game Hero subscriber. Please tap ok to subscribe")]
 	[InlineData(Inactive, "click SignUpButton;click AlreadySubscriberButton", "[Messager] Error: Please turn off wifi and enable 3G/4G to join Telderia Game Hero.")]
-	public void J3_Cover_TelcoLoginRefused_ShowsWhy(string msisdn, string toPanel, string message)
+	public void Cover_TelcoLoginRefused_ShowsWhy(string msisdn, string toPanel, string message)
 	{
 		Start("--msisdn", msisdn);
 		Do(toPanel.Split(';', StringSplitOptions.RemoveEmptyEntries));
@@ -120,7 +120,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J4_UpdateName_EmptyRefusedThenSaved()
+	public void UpdateName_EmptyRefusedThenSaved()
 	{
 		Start();
 		Do("click ExistingNoButton", "wait 1", "type NameInput");
@@ -133,7 +133,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J4_UpdateName_AskedAgainWhenReturningWithoutName()
+	public void UpdateName_AskedAgainWhenReturningWithoutName()
 	{
 		Start("--msisdn", Inactive);
 		Do("click SkipSignUpButton", "wait 1");
@@ -146,7 +146,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J5_Launcher_KeysQueueLogStartLevelStopAndResume()
+	public void Launcher_KeysQueueLogStartLevelStopAndResume()
 	{
 		Start("--launcher");
 		Assert.Contains("Scene: Launcher Scene", Show());
@@ -164,7 +164,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J6_Menu_PlayerDetailsAndAds()
+	public void Menu_PlayerDetailsAndAds()
 	{
 		ToMenuAsSubscriber();
 		var menu = Show();
@@ -184,7 +184,7 @@ public class ShellTests : Play
 	[Theory]
 	[InlineData("OpenShop", "Scene: ShopScene")]
 	[InlineData("TriggerRegister", "NonTelcoSubscribePanel")]
-	public void J6_Menu_OtherSlideAdActions_PopupOncePerSession(string action, string opens)
+	public void Menu_OtherSlideAdActions_PopupOncePerSession(string action, string opens)
 	{
 		Start("--msisdn", Inactive);
 		var slide = Get<GameInfoManager>("GameInfoManager").gameData.ads.menu.slide;
@@ -202,7 +202,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J7_FreeGems_ClaimAddsGemsAndRestartsCountdown()
+	public void FreeGems_ClaimAddsGemsAndRestartsCountdown()
 	{
 		ToMenuAsSubscriber();
 		Assert.Contains("FreeGemTimerText \"FREE GEMS\"", Show());
@@ -219,7 +219,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J7_FreeGems_CountdownLateInSessionIsTheServersWait()
+	public void FreeGems_CountdownLateInSessionIsTheServersWait()
 	{
 		ToMenuAsSubscriber();
 		Do("wait 40", "click FreeGemButton", "wait 3");
@@ -227,7 +227,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J8_LuckyChest_PrizesEmptyAndGems()
+	public void LuckyChest_PrizesEmptyAndGems()
 	{
 		ToMenuAsSubscriber();
 		Do("click LuckyChestButton", "click Chest1Button", "wait 1");
@@ -247,7 +247,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J9_Subscribe_FromMenuUnlocksThenUnsubscribeLink()
+	public void Subscribe_FromMenuUnlocksThenUnsubscribeLink()
 	{
 		ToMenuAsNewPlayer();
 		Do("click SubscribeButton", "click ExistingNoButton");
@@ -264,7 +264,7 @@ public class ShellTests : Play
 	[InlineData("wifi", null, "[Messager] Subscribe: Please turn off wifi and enable 3G/4G to join Telderia Game Hero")]
 	[InlineData("data", "", "[Messager] Subscribe: Please turn off wifi and enable 3G/4G to join Telderia Game Hero")]
 	[InlineData("data", Subscriber, "[Messager] Telderia Knight Clash: You are already subscribed.")]
-	public void J9_Subscribe_RefusedShowsWhyAndStaysLocked(string network, string msisdn, string message)
+	public void Subscribe_RefusedShowsWhyAndStaysLocked(string network, string msisdn, string message)
 	{
 		ToMenuAsNewPlayer("ExistingNoButton", "--network", network);
 		if (msisdn != null) Game.Server.Msisdn = msisdn;
@@ -275,7 +275,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J9_TelcoLoginOnWifi_RetryOnDataLogsInWithoutSubscribing()
+	public void TelcoLoginOnWifi_RetryOnDataLogsInWithoutSubscribing()
 	{
 		Start("--network", "wifi");
 		Assert.Contains("[Messager] Subscribe: Please turn off wifi", Do("click ExistingYesButton"));
@@ -287,7 +287,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J9_TelcoLoginFromMenu_SubscriberNumberLogsIn()
+	public void TelcoLoginFromMenu_SubscriberNumberLogsIn()
 	{
 		ToMenuAsNewPlayer();
 		Do("click SubscribeButton");
@@ -301,7 +301,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J10_LockGate_ShopChestFreeGemsEndlessOpenSubscribe()
+	public void LockGate_ShopChestFreeGemsEndlessOpenSubscribe()
 	{
 		ToMenuAsNewPlayer();
 		foreach (var b in new[] { "ShopButton", "LuckyChestButton", "FreeGemButton", "EndlessButton" })
@@ -317,7 +317,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J11_Settings_TncAndQuit()
+	public void Settings_TncAndQuit()
 	{
 		ToMenuAsSubscriber();
 		var menu = Show();
@@ -335,7 +335,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J11_Settings_OtherTelcoLogoTncAndHiddenPrize()
+	public void Settings_OtherTelcoLogoTncAndHiddenPrize()
 	{
 		ToMenuAsNewPlayer("SkipSignUpButton", "--carrier", "Lorrolia");
 		Do("click SettingsButton", "click ShowTncButton");
@@ -348,7 +348,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J12_Audio_MusicAndSoundTogglesKeptAfterRestart()
+	public void Audio_MusicAndSoundTogglesKeptAfterRestart()
 	{
 		ToMenuAsSubscriber();
 		Assert.Contains("BGMSource playing bgm_menu vol=1", Show());
@@ -366,7 +366,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J12_Audio_SettingsPanelMutesAndRestores()
+	public void Audio_SettingsPanelMutesAndRestores()
 	{
 		ToMenuAsSubscriber();
 		Do("click AudioSettingsButton", "click BGMButton", "wait 0.1");
@@ -385,7 +385,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J13_Localization_IndonesianTextsAndTelcoSwap()
+	public void Localization_IndonesianTextsAndTelcoSwap()
 	{
 		Start("--multi-country");
 		Do("click IndonesiaButton");
@@ -401,7 +401,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J13_Localization_MalaysiaEnglishAndChoiceKept()
+	public void Localization_MalaysiaEnglishAndChoiceKept()
 	{
 		Start("--multi-country");
 		Do("click MalaysiaButton", "wait 2");
@@ -416,7 +416,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J14_Tutorial_SwipePagesAndCloseResumesTime()
+	public void Tutorial_SwipePagesAndCloseResumesTime()
 	{
 		ToMenuAsSubscriber();
 		Do("click TutorialButton");
@@ -432,7 +432,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J14_FirstLevel_ShowsTutorialAndPlaysLevelMusic()
+	public void FirstLevel_ShowsTutorialAndPlaysLevelMusic()
 	{
 		ToMenuAsSubscriber();
 		Do("click PlayButton", "wait 4");
@@ -445,7 +445,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J15_Leaderboard_RowsFinalistsAndOwnScore()
+	public void Leaderboard_RowsFinalistsAndOwnScore()
 	{
 		ToMenuAsSubscriber();
 		Do("click LeaderboardButton", "wait 1");
@@ -463,7 +463,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J16_LegacyPauseMenuAndWheel()
+	public void LegacyPauseMenuAndWheel()
 	{
 		ToMenuAsSubscriber();
 		Do("click LegacyPauseButton");
@@ -486,7 +486,7 @@ public class ShellTests : Play
 	}
 
 	[Fact]
-	public void J16_WheelV2_SwipeRotatesAndSnaps()
+	public void WheelV2_SwipeRotatesAndSnaps()
 	{
 		ToMenuAsSubscriber();
 		Do("swipe WheelTouchArea 0.5 0.3 0.5 0.7", "wait 1");

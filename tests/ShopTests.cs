@@ -22,7 +22,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J17_Shop_RowsByTabAndBackToMenu()
+	public void Shop_RowsByTabAndBackToMenu()
 	{
 		ToShopAsSubscriber();
 		var armor = Show();
@@ -49,7 +49,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J18_BuyArmour_GemsDeductedNextLevelThenSoldOut()
+	public void BuyArmour_GemsDeductedNextLevelThenSoldOut()
 	{
 		ToShopAsSubscriber();
 		Assert.Contains("[Messager] Confirm: Are you sure you want to purchase Horse Armour for 60 gems?", Do("click BuyButton"));
@@ -68,7 +68,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J18_BuyArmour_TooFewGemsOffersGemTab()
+	public void BuyArmour_TooFewGemsOffersGemTab()
 	{
 		ToShopUnsubscribed();
 		Do("click BuyButton#3", "click YesButton", "wait 1", "click YesButton");
@@ -83,7 +83,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J19_BuyPotions_UpgradeThenSoldOut()
+	public void BuyPotions_UpgradeThenSoldOut()
 	{
 		ToShopAsSubscriber();
 		Do("click PotionTab");
@@ -101,7 +101,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J19_PotionNotInTheAccount_OfferedAtItsFirstLevel()
+	public void PotionNotInTheAccount_OfferedAtItsFirstLevel()
 	{
 		Start("--msisdn", "60123456789");
 		Do("click TapToStartButton", "wait 4");
@@ -111,7 +111,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J20_BuyGems_UnpaidThenPaid()
+	public void BuyGems_UnpaidThenPaid()
 	{
 		ToShopAsSubscriber("GemPlusButton");
 		Assert.Contains("ShopTitle \"Gem\"", Show());
@@ -126,7 +126,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void J20_BuyGemsInLevel_WhenTooFewToRevive()
+	public void BuyGemsInLevel_WhenTooFewToRevive()
 	{
 		ToShopUnsubscribed();
 		foreach (var row in new[] { "#3", "#1", "#2" }) Do("click BuyButton" + row, "click YesButton", "wait 1", "click YesButton");

@@ -39,7 +39,7 @@ public class TrapTests : LevelPlay
 	}
 
 	[Fact]
-	public void J51_PitFall_PlacedOverAGap_DropsUnderThePlayerWhoFallsOutOfTheRun()
+	public void PitFall_PlacedOverAGap_DropsUnderThePlayerWhoFallsOutOfTheRun()
 	{
 		var pit = PitOnLevel3();
 		Assert.True(Until(() => pit == null || pit.pinFallTrap.transform.position.y < LevelPrefabs.GroundTop - 2f, 6f));
@@ -48,12 +48,12 @@ public class TrapTests : LevelPlay
 	}
 
 	[Fact]
-	public void J52_LogTrap_StopsAfterActivationAndHurts() =>
+	public void LogTrap_StopsAfterActivationAndHurts() =>
 		Hurts(1, TrapsId.LOG_TRAP, (t, x) => t.GetComponent<Animator>().GetInteger("Stop") == 1);
 
 	// Then nothing lost while super-invulnerable or shielded, using the potions' own effects (S_Traps, as every trap).
 	[Fact]
-	public void J53_BearTrap_SnapsAndHurtsUnlessInvulnerableOrShielded()
+	public void BearTrap_SnapsAndHurtsUnlessInvulnerableOrShielded()
 	{
 		int h = Hurts(1, TrapsId.BEAR_TRAP, (t, x) => Playing(t, "BearTrap"));
 		Do("wait 1.6");
@@ -70,11 +70,11 @@ public class TrapTests : LevelPlay
 	}
 
 	[Fact]
-	public void J54_Buzzsaw_ComesDownAndHurts() =>
+	public void Buzzsaw_ComesDownAndHurts() =>
 		Hurts(2, TrapsId.BUZZSAW, (t, x) => t.transform.localPosition.y < 1f);
 
 	[Fact]
-	public void J55_Cactus_HurtsThenCutByTheSpearBreaksAndSparesThePlayer()
+	public void Cactus_HurtsThenCutByTheSpearBreaksAndSparesThePlayer()
 	{
 		int h = Hurts(5, TrapsId.CACTI, (t, x) => t != null);
 		Do("wait 1.6");
@@ -86,15 +86,15 @@ public class TrapTests : LevelPlay
 	}
 
 	[Fact]
-	public void J56_FloorSpikes_PopAndHurt() =>
+	public void FloorSpikes_PopAndHurt() =>
 		Hurts(3, TrapsId.FLOOR_SPIKES, (t, x) => Playing(t, "Floor Trap Pop"));
 
 	[Fact]
-	public void J57_DustDevil_DriftsLeftAndHurts() =>
+	public void DustDevil_DriftsLeftAndHurts() =>
 		Hurts(5, TrapsId.DUST_DEVILS, (t, x) => t.transform.position.x < x - 1f);
 
 	[Fact]
-	public void J58_RoyalPainSpike_FallsRollsLeftAndHurts() =>
+	public void RoyalPainSpike_FallsRollsLeftAndHurts() =>
 		Hurts(6, TrapsId.ROYAL_PAIN_SPIKE, (t, x) => t.transform.position.x < x - 1f && t.transform.position.y < LevelPrefabs.GroundTop + 1f);
 
 	[Fact]
