@@ -24,7 +24,7 @@ public class S_O_PitFallTrap : S_Traps
 	private float shakingX;
 	private float shakingY;
 
-	private float speeds;
+	private float step;
 
 	protected override void Awake()
 	{
@@ -40,7 +40,7 @@ public class S_O_PitFallTrap : S_Traps
 
 	protected override void UponActivationUpdateCall()
 	{
-		speeds = speed * Time.deltaTime;
+		step = speed * Time.deltaTime;
 
 		if (stepOn == true)
         {
@@ -58,7 +58,7 @@ public class S_O_PitFallTrap : S_Traps
             }
 
 
-			pinFallTrap.transform.position = Vector3.MoveTowards(pinFallTrap.transform.position, destination.transform.position, speeds);
+			pinFallTrap.transform.position = Vector3.MoveTowards(pinFallTrap.transform.position, destination.transform.position, step);
 		}
 
 		if (pinFallTrap.transform.position.y - destination.transform.position.y <= 0)
