@@ -42,7 +42,7 @@ public static class LevelPrefabs
 		Box(go, w, h);
 		if (gravity >= 0) Body(go, gravity);
 		if (anim != null) Anim(go, anim);
-		Wire((Component)Comp(go, t), kv);
+		Wire(Comp(go, t), kv);
 		return go;
 	}
 
@@ -104,7 +104,7 @@ public static class LevelPrefabs
 			Anim(go, s.anim);
 			go.AddComponent<LevelClip>().loopState = s.t == typeof(S_E_Chimera) ? "Idle" : null;
 			var kv = new List<object>(s.kv()) { "levelObjectType", LevelObjectType.ENEMY_UNIT };
-			var e = (S_Enemy)Wire((Component)Comp(go, s.t), kv.ToArray());
+			var e = (S_Enemy)Wire(Comp(go, s.t), kv.ToArray());
 			Tune(e);
 			Enemies.Add(new EnemiesInfos
 			{
@@ -179,7 +179,7 @@ public static class LevelPrefabs
 			var kv = new List<object>(s.kv);
 			if (s.t == typeof(S_O_PitFallTrap)) kv.AddRange(new object[] { "pinFallTrap", Ground(go, -2f, 2f, 0f), "destination", Child(go, "destination", 0f, -8f) });
 			if (col is CapsuleCollider2D) kv.AddRange(new object[] { "cactusCollider", col });
-			Wire((Component)Comp(go, s.t), kv.ToArray());
+			Wire(Comp(go, s.t), kv.ToArray());
 			Traps.Add(new TrapsInfos { trapId = s.id, trapPrefab = go });
 		}
 	}
@@ -192,7 +192,7 @@ public static class LevelPrefabs
 		var go = Child(boss, name, x, y, active);
 		go.layer = layer;
 		Box(go, w, h);
-		Wire((Component)Comp(go, t), kv);
+		Wire(Comp(go, t), kv);
 		return go;
 	}
 
@@ -202,7 +202,7 @@ public static class LevelPrefabs
 		Box(go, 2.5f, 3f, 0f, 1.5f);
 		Anim(go, anim + ";Idle:1;Empty:1;Empty2:1");
 		go.AddComponent<LevelClip>();
-		Wire((Component)Comp(go, t), new List<object>(parts(go)) { "levelObjectType", LevelObjectType.ENEMY_UNIT }.ToArray());
+		Wire(Comp(go, t), new List<object>(parts(go)) { "levelObjectType", LevelObjectType.ENEMY_UNIT }.ToArray());
 		EngineHost.RegisterResource("Boss/" + name, go);
 		Bosses.Add(new EnemyBossInfo
 		{
@@ -244,7 +244,7 @@ public static class LevelPrefabs
 			"Attack1:2.5:ShowTarget@0.3,HideTarget@2.2,Attack@2.5,BackToIdle@2.51;Attack2:7:LaunchAttack2@0.3,Attack@7,BackToIdle@7.01;Attack3:1:SpawnAttack3Orb@0.5,Attack@1,BackToIdle@1.01;Death:1.5:RunToWinGame@1.5",
 			b =>
 			{
-				b.GetComponent<LevelClip>().target = (Part(b, "Laser", typeof(S_O_DreadnaughtLaser), 14f, 0.8f, -7f, 0.4f, false, 0));
+				b.GetComponent<LevelClip>().target = Part(b, "Laser", typeof(S_O_DreadnaughtLaser), 14f, 0.8f, -7f, 0.4f, false, 0);
 				var missiles = Part(b, "missiles", typeof(S_O_MagicMissiles), 3f, 10f, 0f, 0f, false, 0);
 				var anims = new[] { 0, 1 }.Select(i => Anim(Child(missiles, "Missile" + i, i - 0.5f, 0f), "MissileDrop:1")).ToArray();
 				Build.Set(missiles.GetComponent<S_O_MagicMissiles>(), "anims", anims);
@@ -274,7 +274,7 @@ public static class LevelPrefabs
 		var c = go.AddComponent<CircleCollider2D>();
 		c.isTrigger = true;
 		c.radius = 0.4f;
-		Wire((Component)Comp(go, t), new List<object>(kv) { "levelObjectType", LevelObjectType.COLLECTABLES }.ToArray());
+		Wire(Comp(go, t), new List<object>(kv) { "levelObjectType", LevelObjectType.COLLECTABLES }.ToArray());
 		return go;
 	}
 
@@ -358,7 +358,6 @@ public static class LevelPrefabs
 	public static LevelInfo BuildLevel(int n, (EnemiesId id, float w)[] enemies, TrapsId[] traps, bool boss)
 	{
 		var weights = enemies.Select(e => new EnemiesToSpawnWithProbability { enemyId = e.id, spawnProbability = e.w }).ToArray();
-		var none = new (float, float, StarsType)[0];
 		var start = Platform("L" + n + "_Start", new[] { (0f, PlatformLength) }, new[] { 16f, 20f }, new float[0],
 			new[] { (10f, 0.5f, StarsType.ROW), (14f, 1.5f, StarsType.SINGLE) }, weights, traps, false, false);
 		bool pits = traps.Contains(TrapsId.PIT_FALL_TRAP);
