@@ -111,7 +111,7 @@ public static class MenuScenes
 		var result = Build.Obj("ChestResultPanel", panel.transform, false);
 		Build.Set(mm, "resultPanel", result);
 		Build.Set(mm, "resultImage", Build.Image("PrizeImage", result.transform));
-		Build.Set(mm, "resultCongratulation", Build.LText("CongratulationText", result.transform, "congratulations", "Congratulations! You won").gameObject.GetComponent<Text>());
+		Build.Set(mm, "resultCongratulation", Build.LText("CongratulationText", result.transform, "congratulations", "Congratulations! You won"));
 		Build.Set(mm, "resultName", Build.Text("PrizeNameText", result.transform));
 		Build.Btn("CloseResultButton", result.transform, mm.CloseResultPanel, "OK");
 	}
