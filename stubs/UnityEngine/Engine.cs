@@ -113,7 +113,7 @@ namespace UnityEngine
                     foreach (var c in x.comps.ToArray())
                         if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
                 foreach (var x in all) { x.destroyed = true; foreach (var c in x.comps) c.destroyed = true; }
-                if (g.tr.parentT != null) Index(g.tr.parentT.children, g.tr, null);
+                if (g.tr.parentT != null) Replace(g.tr.parentT.children, g.tr, null);
             }
             else if (o is Transform) Debug.LogError("Destroying the transform component is not allowed.");
             else if (o is Component c)
@@ -124,12 +124,12 @@ namespace UnityEngine
                     if (mb.awoken) Send(mb, "OnDestroy");
                 }
                 c.destroyed = true;
-                if (c.go != null) Index(c.go.comps, c, null);
+                if (c.go != null) Replace(c.go.comps, c, null);
             }
             else o.destroyed = true;
         }
 
-        internal static int Index<T>(List<T> list, T item, T replacement) where T : Object
+        internal static int Replace<T>(List<T> list, T item, T replacement) where T : Object
         {
             int i = list.FindIndex(x => ReferenceEquals(x, item));
             if (i >= 0 && (object)replacement != null) list[i] = replacement;

@@ -50,8 +50,8 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(tr)) return tr;
                 var nt = (Transform)Activator.CreateInstance(type, true);
                 nt.CopyFrom(tr);
-                Engine.Index(comps, tr, nt);
-                Engine.Index(Engine.comps, tr, null);
+                Engine.Replace(comps, tr, nt);
+                Engine.Replace(Engine.comps, tr, null);
                 tr.destroyed = true;
                 tr = nt;
                 nt.go = this;

@@ -16,7 +16,7 @@ namespace UnityEngine
             parentT = t.parentT;
             children = t.children;
             lp = t.lp; lr = t.lr; ls = t.ls;
-            if (parentT != null) Engine.Index(parentT.children, t, this);
+            if (parentT != null) Engine.Replace(parentT.children, t, this);
             foreach (var c in children) c.parentT = this;
         }
         internal override void Reinit()
@@ -64,7 +64,7 @@ namespace UnityEngine
             if (ReferenceEquals(p, parentT) || p != null && p.IsChildOf(this)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
-            if (parentT != null) Engine.Index(parentT.children, this, null);
+            if (parentT != null) Engine.Replace(parentT.children, this, null);
             parentT = p;
             p?.children.Add(this);
             if (worldPositionStays)
