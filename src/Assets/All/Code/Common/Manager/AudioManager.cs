@@ -289,39 +289,39 @@ public class AudioManager : Singleton<AudioManager>
         }
     }
 
-    int _temp = -1;
+    int clipIndex = -1;
 
     public void ToggleSfx(params AudioClip[] _clips)
     {
-        if (_temp == -1)
+        if (clipIndex == -1)
         {
-            _temp = 0;
+            clipIndex = 0;
         }
-        else if (_temp == 0)
+        else if (clipIndex == 0)
         {
-            _temp += 1;
-            temp_ = _temp;
+            clipIndex += 1;
+            lastClipIndex = clipIndex;
         }
-        else if (temp_ == _temp)
+        else if (lastClipIndex == clipIndex)
         {
-            _temp += 1;
-            if (_temp == _clips.Length)
-                _temp = 0;
-            temp_ = _temp;
+            clipIndex += 1;
+            if (clipIndex == _clips.Length)
+                clipIndex = 0;
+            lastClipIndex = clipIndex;
         }
 
         for (int i = 0; i < sfx_source.Length; i++)
         {
             if (!sfx_source[i].isPlaying)
             {
-                sfx_source[i].clip = _clips[_temp];
+                sfx_source[i].clip = _clips[clipIndex];
                 sfx_source[i].Play();
                 break;
             }
         }
     }
     #endregion
-    int temp_;
+    int lastClipIndex;
 
 
     public bool ToggleBGM
