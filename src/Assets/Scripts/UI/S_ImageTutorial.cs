@@ -36,7 +36,7 @@ public class S_ImageTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     //to store distance(float) of each image, only positive
     float[] childDistPositive;
     float lastPoint;
-    float startPoint;
+    float currentPoint;
     float length;
     float minDist;
     int target;
@@ -122,11 +122,11 @@ public class S_ImageTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         if (isDragging && imgRect.anchoredPosition.x <= childPos[0].x + maxRange &&
             imgRect.anchoredPosition.x >= childPos[childPos.Count - 1].x - maxRange )
         {
-            startPoint = Input.mousePosition.x;
+            currentPoint = Input.mousePosition.x;
             //length between last position and position that is dragging
-            length = startPoint - lastPoint;
+            length = currentPoint - lastPoint;
             imageParent.transform.position += transform.right * (length * swipeSensitivity);
-            lastPoint = startPoint;
+            lastPoint = currentPoint;
         }
         if (isSnapping)
         {

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 public class S_TouchNMouse : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     public WheelMenuV2 buttonHolder;
-    float startPoint;
-    float endPoint;
+    float currentPoint;
+    float lastPoint;
     float length;
     bool isDragging;
 
@@ -14,9 +14,9 @@ public class S_TouchNMouse : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         if (isDragging)
         {
-            startPoint = Input.mousePosition.y;
-            length = startPoint - endPoint;
-            endPoint = startPoint;
+            currentPoint = Input.mousePosition.y;
+            length = currentPoint - lastPoint;
+            lastPoint = currentPoint;
 
             buttonHolder.RotateMenu(length);
         }
@@ -26,7 +26,7 @@ public class S_TouchNMouse : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         if (!isDragging)
         {
-            endPoint = eventData.position.y;
+            lastPoint = eventData.position.y;
         }
         PointerDown();
     }
