@@ -35,7 +35,6 @@ public class S_ShopArmor : MonoBehaviour {
         shopManagerInst = _shopInst;
         thisItem = _item;
         thisItemType = (PlayerItemType)System.Enum.Parse(typeof(PlayerItemType), thisItem.type);
-        var isValidArmor = System.Enum.IsDefined(typeof(PlayerItemType), thisItemType);
         InitItemUI();
         onPurchaseButton.onClick.RemoveAllListeners();
         onPurchaseButton.onClick.AddListener(() =>

@@ -78,8 +78,6 @@ public class WheelMenu : MonoBehaviour
     }
     private void Start()
     {
-        var center = this.transform.position;
-
         for (int i = 0; i < WheelButtonDataInfoList.Count; i++)
         {
             var pData = WheelButtonDataInfoList[i];
