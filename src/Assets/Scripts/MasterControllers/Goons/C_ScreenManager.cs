@@ -16,7 +16,7 @@ public abstract class C_ScreenManager : MonoBehaviour {
 		{
 			if ( i != null && i.GetType() == typeof(T))
 			{
-				return (T) System.Convert.ChangeType (i, typeof(T));
+				return (T) i;
 			}
 		}
 		
